@@ -2,9 +2,8 @@ using System;
 using System.Data.SqlClient;
 
 using Obvifen.PRIVAVEX.DataAccess;
-using Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
+using static Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
-using Obvifen.PRIVAVEX.Vault.Core.Data;
 
 namespace Obvifen.PRIVAVEX.Vault.Core.Business
 {

@@ -3,7 +3,8 @@ using System.Data;
 using System.Collections; 
 using System.Data.SqlClient; 
 
-using Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
+using Obvifen.PRIVAVEX.DataAccess;
+using static Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 
 /// <summary>

@@ -5,7 +5,8 @@ using System.Collections;
 using System.Security;
 
 using Obvifen.PRIVAVEX.Vault.Toolkit;
-using Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
+using Obvifen.PRIVAVEX.DataAccess;
+using static Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
 
 namespace Obvifen.PRIVAVEX.Vault.Core.Business.Accounting
 {

@@ -3,7 +3,8 @@ using System.Collections;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 
-using Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
+using Obvifen.PRIVAVEX.DataAccess;
+using static Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 
 

@@ -3,7 +3,8 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
-using Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
+using Obvifen.PRIVAVEX.DataAccess;
+using static Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
 
 namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 {

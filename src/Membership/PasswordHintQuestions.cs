@@ -2,7 +2,8 @@ using System;
 using System.Collections;
 using System.Data.SqlClient;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
-using Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
+using Obvifen.PRIVAVEX.DataAccess;
+using static Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
 
 namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 {

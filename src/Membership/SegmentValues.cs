@@ -5,8 +5,7 @@ using System.Configuration;
 
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Obvifen.PRIVAVEX.DataAccess;
-using Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
-using Obvifen.PRIVAVEX.Vault.Core.Data;
+using static Obvifen.PRIVAVEX.DataAccess.SqlAccessor;
 
 namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 {
