@@ -1,0 +1,3 @@
+-- Loads the project's schema in order: psql -v ON_ERROR_STOP=1 -f load.sql (from this folder).
+-- Each stored procedure the library calls is a PostgreSQL function of the same name (see README).
+\ir geography.sql
