@@ -5,13 +5,9 @@ using System.Data.SqlClient;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Obvifen.PRIVAVEX.DataAccess;
 using Obvifen.PRIVAVEX.Vault.Toolkit.Logging;
-using Obvifen.PRIVAVEX.Vault.Core.Business.Navigation;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Accounting;
-using Obvifen.PRIVAVEX.Vault.Core.Business.Accounting.Service;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine;
-using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.PromotionEngine;
 
-using CustomerWebBusiness.EnumDefinitions;
 
 namespace Obvifen.PRIVAVEX.Vault.Core.Business.Accounting
 {

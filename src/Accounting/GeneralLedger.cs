@@ -12,7 +12,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Accounting
 		#region Constructor & Dependencies
 		public GeneralLedger()
 		{
-			filter = Business.Factory.CurrentFactory.CreateGeneralLedgerFilter();
+			filter = Factory.CurrentFactory.CreateGeneralLedgerFilter();
 
 			BuildFilterParameters();
 			BuildFilterCombinations();
@@ -163,7 +163,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Accounting
 				while(reader.Read())
 				{
 					callingMethod = "Creating GeneralLedgerEntry.";
-					generalLedgerEntry = Business.Factory.CurrentFactory.CreateGeneralLedgerEntry();
+					generalLedgerEntry = Factory.CurrentFactory.CreateGeneralLedgerEntry();
 					callingMethod = "Setting values for new GeneralLedgerEntry.";
 					generalLedgerEntry.SetValues(reader);
 					// A row that fails to map stops the fill right there: entries already added

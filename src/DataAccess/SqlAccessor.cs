@@ -117,9 +117,10 @@ namespace Obvifen.PRIVAVEX.DataAccess
 		{
 		}
 
+		/// <param name="connectionStringKey">The key; blank stands for the default key.</param>
 		public SqlAccessor(string connectionStringKey)
 		{
-			this.connectionStringKey = connectionStringKey;
+			this.connectionStringKey = string.IsNullOrEmpty(connectionStringKey) ? DEFAULTCONNECTIONSTRINGKEY : connectionStringKey;
 		}
 
 		public virtual string ConnectionStringKey
@@ -401,6 +402,14 @@ namespace Obvifen.PRIVAVEX.DataAccess
 		public static string GetStringValue(DataRowView row, string field)
 		{
 			return ToStringValue(row[field]);
+		}
+
+		/// <summary>
+		/// The reader's string, or the default when the field is null.
+		/// </summary>
+		public static string GetStringValue(SqlDataReader reader, string field, string defaultValue)
+		{
+			return reader[field] == DBNull.Value ? defaultValue : ToStringValue(reader[field]);
 		}
 
 		/// <summary>

@@ -1438,8 +1438,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					// sets, and primaryCustomerId comes from the same row.
 					SetValues(sqlReader);
 
-					segmentValues.Filter.Add((int)SegmentValues.FilterParameterTypes.AccountID, accountId);
-					segmentValues.Filter.Add((int)SegmentValues.FilterParameterTypes.Active, true);
+					segmentValues.Filter.Add((int)SegmentValues.FilterOptions.AccountId, accountId);
+					segmentValues.Filter.Add((int)SegmentValues.FilterOptions.IsAccountSegment, true);
 					segmentValues.Load();
 					if (segmentValues.MessageNumber != 0)
 					{
@@ -1467,7 +1467,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					}
 					
 					CurrentObject = "Loading Account Group accounts By AccountID";
-					accountGroups.Filter.Add((int)AccountGroups.FilterParameterTypes.AccountID, accountId);
+					accountGroups.Filter.Add((int)AccountGroups.FilterOptions.AccountID, accountId);
 					accountGroups.Load();
 					// MessageNumber 1010 from AccountGroups does not stop the load; any other
 					// nonzero value does.
@@ -1482,7 +1482,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 
 
 					CurrentObject = "Loading Redemption Vehicles by AccountID";
-					redemptionVehicles.Filter.Add((int)RedemptionVehicles.FilterParameterTypes.AccountID, accountId);
+					redemptionVehicles.Filter.Add((int)RedemptionVehicles.FilterOptions.AccountID, accountId);
 					redemptionVehicles.Load();
 					if (redemptionVehicles.MessageNumber != 0)
 					{
@@ -1494,7 +1494,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					}
 
 					CurrentObject = "Loading PointBank accounts By AccountID";
-					pointBankAccounts.Filter.Add((int)PointBankAccounts.FilterParameterTypes.AccountID, accountId);
+					pointBankAccounts.Filter.Add((int)PointBankAccounts.FilterOptions.AccountID, accountId);
 					pointBankAccounts.Load();
 					if (pointBankAccounts.MessageNumber != 0)
 					{
@@ -1506,7 +1506,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					}
 
 					CurrentObject = "Loading Annual Balances By AccountID";
-					annualBalances.Filter.Add((int)AnnualBalances.FilterParameterTypes.AccountID, accountId);
+					annualBalances.Filter.Add((int)AnnualBalances.FilterOptions.AccountID, accountId);
 					annualBalances.Load();
 					if (annualBalances.MessageNumber != 0)
 					{
@@ -1606,8 +1606,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				{
 					SetValues(sqlReader);
 
-					segmentValues.Filter.Add((int)SegmentValues.FilterParameterTypes.AccountID, accountId);
-					segmentValues.Filter.Add((int)SegmentValues.FilterParameterTypes.Active, true);
+					segmentValues.Filter.Add((int)SegmentValues.FilterOptions.AccountId, accountId);
+					segmentValues.Filter.Add((int)SegmentValues.FilterOptions.IsAccountSegment, true);
 					segmentValues.Load();
 					if (segmentValues.MessageNumber != 0)
 					{
@@ -1632,7 +1632,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					}
 					
 					CurrentObject = "Loading Redemption Vehicles by AccountID";
-					redemptionVehicles.Filter.Add((int)RedemptionVehicles.FilterParameterTypes.AccountID, accountId);
+					redemptionVehicles.Filter.Add((int)RedemptionVehicles.FilterOptions.AccountID, accountId);
 					redemptionVehicles.Load();
 					if (redemptionVehicles.MessageNumber != 0)
 					{
@@ -1644,7 +1644,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					}
 
 					CurrentObject = "Loading PointBank accounts By AccountID";
-					pointBankAccounts.Filter.Add((int)PointBankAccounts.FilterParameterTypes.AccountID, accountId);
+					pointBankAccounts.Filter.Add((int)PointBankAccounts.FilterOptions.AccountID, accountId);
 					pointBankAccounts.Load();
 					if (pointBankAccounts.MessageNumber != 0)
 					{
@@ -1656,7 +1656,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					}
 
 					CurrentObject = "Loading Annual Balances By AccountID";
-					annualBalances.Filter.Add((int)AnnualBalances.FilterParameterTypes.AccountID, accountId);
+					annualBalances.Filter.Add((int)AnnualBalances.FilterOptions.AccountID, accountId);
 					annualBalances.Load();
 					if (annualBalances.MessageNumber != 0)
 					{
@@ -2241,7 +2241,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 			{
 				// This adds a DefaultValue filter to the same collection that Load filters by
 				// AccountID and Active.
-				SegmentValues.Filter.Add((int)SegmentValues.FilterParameterTypes.DefaultValue, true);
+				SegmentValues.Filter.Add((int)SegmentValues.FilterOptions.IsDefaultSegmentValue, true);
 				SegmentValues.Load();
 
 				foreach(SegmentValue segmentValue in segmentValues)

@@ -573,7 +573,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 			try
 			{
 				callDescr = "Loading roles for this account history type";
-				roles.Filter.Add(RoleAccountHistoryTypeAssociation.RoleAssociationFilter.AccountHistoryTypeId, AccountHistoryTypeId);
+				roles.Filter.Add(Roles.FilterOptions.AccountHistoryTypeId, AccountHistoryTypeId);
 				roles.Load();
 				if (roles.MessageNumber != 0)
 				{
@@ -618,7 +618,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				tempRoles.Load();
 
 				Roles tempRolesWithAHT = Obvifen.PRIVAVEX.Vault.Core.Business.Security.Factory.CurrentFactory.CreateRoles();
-				tempRolesWithAHT.Filter.Add(RoleAccountHistoryTypeAssociation.RoleAssociationFilter.AccountHistoryTypeId, AccountHistoryTypeId);
+				tempRolesWithAHT.Filter.Add(Roles.FilterOptions.AccountHistoryTypeId, AccountHistoryTypeId);
 				tempRolesWithAHT.Load();
 
 				// Every role ends up with an association row. For example, with roles A, B and C,

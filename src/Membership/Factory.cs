@@ -566,7 +566,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
         {
             try
             {
-                return new VaultFilter(typeof(SegmentValues.FilterOptions));
+                return new SegmentValuesFilter(typeof(SegmentValues.FilterOptions));
             }
             catch (Exception ex)
             {

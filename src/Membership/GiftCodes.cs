@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 
 using Obvifen.PRIVAVEX.DataAccess;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
-using Obvifen.Loyalty.Business.Fulfillment.EmailRedemptions;
 
 namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 {

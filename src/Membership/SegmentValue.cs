@@ -231,7 +231,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				// Created through the factory on first read, so the getter never returns null
 				// unless a subclass overrides it.
 				if( this.rewardAssociation == null )
-					rewardAssociation = Factory.CurrentFactory.CreateRewardSegmentValueAssociation();
+					rewardAssociation = Obvifen.PRIVAVEX.Vault.Core.Business.Factory.CurrentFactory.CreateRewardSegmentValueAssociation();
 
 				return rewardAssociation;
 			}

@@ -493,7 +493,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				{
 					obj = "Add the Everyone Group";
 
-					SegmentValue segmentValue = Obvifen.PRIVAVEX.Vault.Core.Business.Factory.CurrentFactory.CreateSegmentValue();
+					SegmentValue segmentValue = Factory.CurrentFactory.CreateSegmentValue();
 					segmentValue.Code = "Everyone";
 					segmentValue.Load();
 					Add(segmentValue);
@@ -745,7 +745,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				while (reader.Read())
 				{
 					obj = "Creating segmentValue.";
-					segmentValue = Obvifen.PRIVAVEX.Vault.Core.Business.Factory.CurrentFactory.CreateSegmentValue();
+					segmentValue = Factory.CurrentFactory.CreateSegmentValue();
 
 					obj = "Setting values for new segmentValue.";
 					segmentValue.SetValues(reader);
@@ -994,7 +994,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 			string obj = "";
 		    // The result is a new collection filled with Add rather than Load. It holds the
 		    // matching items and is empty, not null, when nothing matches.
-		    SegmentValues segmentValues = Obvifen.PRIVAVEX.Vault.Core.Business.Factory.CurrentFactory.CreateSegmentValues();
+		    SegmentValues segmentValues = Factory.CurrentFactory.CreateSegmentValues();
 
 			try
 			{

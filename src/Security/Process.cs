@@ -60,7 +60,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 			{
 			// Every constructor goes through here, so RoleAssociation is never null just after
 			// construction.
-			roleAssociation = Business.Factory.CurrentFactory.CreateRoleProcessAssociation();
+			roleAssociation = Factory.CurrentFactory.CreateRoleProcessAssociation();
 			}
 		
 		public Process(int processId) : this()
@@ -307,9 +307,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 				messageParams.Clear();
 				
 				step = "Creating instance of Roles";
-				roles = Business.Factory.CurrentFactory.CreateRoles();
+				roles = Factory.CurrentFactory.CreateRoles();
 				step = "Loading Roles for Process: " + processId.ToString();
-				roles.Filter.Add(RolesFilter.PROCESSID, processId);
+				roles.Filter.Add(Roles.FilterOptions.ProcessId, processId);
 				roles.Load();
 				
 				if(roles.MessageNumber == 0)
@@ -644,8 +644,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 				step = "Loading old roles.";
 				// Stored roles are read through Roles.Load, which is given no connection or
 				// transaction, so this read runs apart from conn/tran.
-				loadedRoles = Business.Factory.CurrentFactory.CreateRoles();
-				loadedRoles.Filter.Add(Roles.RolesFilter.PROCESSID, this.processId);
+				loadedRoles = Factory.CurrentFactory.CreateRoles();
+				loadedRoles.Filter.Add(Roles.FilterOptions.ProcessId, this.processId);
 				loadedRoles.Load();
 
 

@@ -487,7 +487,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
         this.messageCode = "";
         this.messageParams.Clear();
 
-        this.processes.Filter.Add(ProcessFilterField.RoleId, roleId);
+        this.processes.Filter.Add(Processes.FilterOptions.RoleId, roleId);
         this.processes.Load();
 
 				if(processes.MessageNumber != 0)
@@ -517,7 +517,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
         this.messageCode = "";
         this.messageParams.Clear();
 
-        this.users.Filter.Add(UserFilterField.RoleId, roleId);
+        this.users.Filter.Add(Users.FilterOptions.RoleId, roleId);
         this.users.Load();
 
         if (users.MessageNumber != 0)
@@ -547,7 +547,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
         this.messageCode = "";
         this.messageParams.Clear();
 
-        this.rewards.Filter.Add(RewardFilter.FieldNames.RoleId, roleId);
+        this.rewards.Filter.Add(Rewards.FilterOptions.RoleId, roleId);
         this.rewards.Load();
 
         if (rewards.MessageNumber != 0)
@@ -896,7 +896,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 
         //load the original process and compare with the new collection
         Processes originalProcesses = Factory.CurrentFactory.CreateProcesses();
-        originalProcesses.Filter.Add(ProcessFilterField.RoleId, roleId);
+        originalProcesses.Filter.Add(Processes.FilterOptions.RoleId, roleId);
         originalProcesses.Load();
 
         // delete any unselected rows
@@ -1042,7 +1042,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 
         //load the original users and compare with the new collection
         Users originalUsers = Factory.CurrentFactory.CreateUsers();
-        originalUsers.Filter.Add(UserFilterField.RoleId, roleId);
+        originalUsers.Filter.Add(Users.FilterOptions.RoleId, roleId);
         originalUsers.Load();
 
         methodTextLocal = "Deleting old users that are no longer selected.";
@@ -1183,7 +1183,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 
         methodTextLocal = "Loading old account history types for this role.";
         Membership.AccountHistoryTypes assocEvents = Membership.Factory.CurrentFactory.CreateAccountHistoryTypes();
-        assocEvents.Filter.Add(Membership.AccountHistoryTypeFilter.FieldNames.RoleId, this.roleId);
+        assocEvents.Filter.Add(Membership.AccountHistoryTypes.FilterOptions.RoleId, this.roleId);
         assocEvents.Load();
 
         // test each event in db; if they are not attached to the role, attach them with false true values
@@ -1338,7 +1338,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 
         //load the original rewards and compare with the new collection
         Commerce.Catalog.Rewards originalRewards = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog.Factory.CurrentFactory.CreateRewards();
-        originalRewards.Filter.Add(RewardFilter.FieldNames.RoleId, roleId);
+        originalRewards.Filter.Add(Rewards.FilterOptions.RoleId, roleId);
         originalRewards.Load();
 
         methodTextLocal = "Deleting old rewards that are no longer selected.";

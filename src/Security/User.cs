@@ -1323,7 +1323,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 					currentTask						= "Retrieving Roles for User: " + userId.ToString();
 					roles.Clear();
 
-					roles.Filter.Add(Roles.FilterOptions.FilterByUserId, userId);
+					roles.Filter.Add(Roles.FilterOptions.UserId, userId);
 					roles.Load();
 
 					if (roles.MessageNumber != 0)
@@ -1345,7 +1345,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 					currentTask						= "Retrieving Processes for User: " + userId.ToString();
 					processes.Clear();
 
-					processes.Filter.Add(Processes.FilterOptions.FilterByUserId, userId);
+					processes.Filter.Add(Processes.FilterOptions.UserId, userId);
 					processes.Load();
 
 					if (processes.MessageNumber != 0)

@@ -302,6 +302,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
         public virtual void Save() 
         {
             string section = "";
+            this.MessageParams.Clear();
 
             try 
             {
@@ -336,6 +337,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
         public virtual void Save(ref SqlConnection conn, ref SqlTransaction trans) 
         {
             string section = "";
+            this.MessageParams.Clear();
 
             try 
             {

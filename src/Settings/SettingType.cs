@@ -268,7 +268,6 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 			string stage = "";
 			try
 			{
-				parameters.Add(new SqlAccessor.Parameter(SETTINGTYPEIDPARAM, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, settingTypeID, 4));
 			}
 			catch( Exception e )
 			{

@@ -133,8 +133,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
             // Filter and setting types come from the current factory, so a replaced factory can
             // supply subclasses. BuildFilterParameters must run before BuildFilterCombinations
             // because the combinations refer to the filter.
-            this.filter = Toolkit.Factory.CurrentFactory.CreateSettingsFilter() ;
-            this.settingTypes = Toolkit.Factory.CurrentFactory.CreateSettingTypes();
+            this.filter = Factory.CurrentFactory.CreateSettingsFilter() ;
+            this.settingTypes = Factory.CurrentFactory.CreateSettingTypes();
 
             BuildFilterParameters();
             BuildFilterCombinations();
@@ -324,7 +324,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
                     section = "Creating Setting.";
                     // Items are created through the factory so that a subclass of Setting can be
                     // returned for every row.
-                    setting = Toolkit.Factory.CurrentFactory.CreateSetting();
+                    setting = Factory.CurrentFactory.CreateSetting();
 
                     section = "Setting values for new Setting.";
                     setting.SetValues( reader );

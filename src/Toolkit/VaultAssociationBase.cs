@@ -217,7 +217,9 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 		protected virtual void BuildSaveExistingParameters(ref ArrayList parameters)
 		{
 			parameters.Add(new SqlAccessor.Parameter(ASSOCIATIONIDPARAMETER, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.associationId, SqlAccessor.NumericSize.Int));
-			this.BuildSaveNewParameters(ref parameters);
+			// The base id parameters only: a subclass that overrides both builders appends its own.
+			parameters.Add(new SqlAccessor.Parameter(FIRSTIDPARAM, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.firstId, SqlAccessor.NumericSize.Int));
+			parameters.Add(new SqlAccessor.Parameter(SECONDIDPARAM, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.secondId, SqlAccessor.NumericSize.Int));
 		}
 
 		protected virtual void BuildDeleteParameters(ref ArrayList parameters)

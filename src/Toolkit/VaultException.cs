@@ -39,6 +39,16 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 		{
 		}
 
+		/// <param name="source">The object whose call failed; its type is added to the call stack.</param>
+		public VaultException(Exception innerException, object source, string blockName)
+			: this(innerException, "", blockName, true, false)
+		{
+			if (source != null)
+			{
+				this.callStack.Add(source.GetType().FullName);
+			}
+		}
+
 		/// <param name="innerException">The exception that was caught.</param>
 		/// <param name="displayMessage">Message that may be shown to a user.</param>
 		/// <param name="blockName">The block that was running when the exception was caught.</param>

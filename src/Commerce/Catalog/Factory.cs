@@ -674,7 +674,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 				// the filter is in place before any load runs.
 				RewardTypes rewardTypes = new RewardTypes();
 				// The account identifier is added as given; no range or zero check is made here.
-				rewardTypes.Filter.Add(RewardTypes.FilterOptions.ACCOUNT_ID, accountIDFilter);
+				rewardTypes.Filter.Add(RewardTypes.FilterOptions.AccountId, accountIDFilter);
 
 				// With load false the caller receives a filtered but unpopulated collection and
 				// must call Load itself.

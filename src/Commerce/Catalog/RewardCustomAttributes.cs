@@ -230,7 +230,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog {
 							rwdAttrib.AttributeType = Commerce.Catalog.Factory.CurrentFactory.CreateRewardAttributeType();
 							rwdAttrib.AttributeType.AttributeTypeId = rwdAttrib.CustomAttributeTypeId;
 							rwdAttrib.AttributeType.Load();
-							rwdAttrib.Properties = GetRewardCustomAttributeProperties(rwdAttrib.CustomAttributeId);
+							rwdAttrib.Properties = GetRewardCustomAttributeProperties(rwdAttrib.RewardCustomAttributeId);
 						}
 					}
 				}
@@ -276,9 +276,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog {
 					if (loadChildren) {
 						// The step text names the attribute, so a wrapped exception shows which
 						// row failed.
-						tempMethodStep = "Filling reward attribute type associated with reward attribute: " + rewardAttribute.CustomAttributeId.ToString();
+						tempMethodStep = "Filling reward attribute type associated with reward attribute: " + rewardAttribute.RewardCustomAttributeId.ToString();
 						rewardAttribute.FillAssociations(ref attributeTypes);
-						rewardAttribute.Properties = GetRewardCustomAttributeProperties(rewardAttribute.CustomAttributeId);
+						rewardAttribute.Properties = GetRewardCustomAttributeProperties(rewardAttribute.RewardCustomAttributeId);
 					}
 					this.InnerList.Add(rewardAttribute);            
 				}

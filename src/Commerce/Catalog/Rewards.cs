@@ -1133,7 +1133,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 					// Parameter names from the filter can carry a trailing space, as
 					// "@SegmentValueCode " does, so the name is trimmed before comparing. Without
 					// Trim the segment code is never found, and null goes to the menu query.
-					if (param.ParamName.Trim() == "@SegmentValueCode")
+					if (param.Name.Trim() == "@SegmentValueCode")
 					{
 						segmentValueCode = param.Value.ToString();
 						break;

@@ -647,8 +647,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 					}
 
 					historyTypes = Membership.Factory.CurrentFactory.CreateAccountHistoryTypes();
-					historyTypes.Filter.Add( (int) AccountHistoryTypes.FilterFields.UserId, user.UserId );
-					historyTypes.Filter.Add( (int) AccountHistoryTypes.FilterFields.AdjustmentType, true );
+					historyTypes.Filter.Add( (int) AccountHistoryTypes.FilterOptions.UserId, user.UserId );
+					historyTypes.Filter.Add( (int) AccountHistoryTypes.FilterOptions.AdjustmentSelectFlag, true );
 					historyTypes.Load();
 					if ( historyTypes.MessageNumber == 1010 )
 						return true; // no rows returned, we're skipping the step

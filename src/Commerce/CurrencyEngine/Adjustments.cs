@@ -192,7 +192,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 				// returns without touching the database; no exception is thrown.
 				if (filter.MessageNumber != 0)
 				{
-					messageNumber = VaultHandler.INVALID_FILTER;
+					messageNumber = Messages.FilterNotValid;
 					messageText = filter.MessageText;
 					messageCode = filter.MessageCode;
 					messageParams = filter.MessageParams;
@@ -216,11 +216,11 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 				}
 
 				methodName = "Checking the item count of the collection to determine if the collection is loaded.";
-				// An empty result is reported as a failed operation through the message fields,
+				// An empty result is reported as data not found through the message fields,
 				// not as an exception, so callers must check Loaded or the message number.
 				if (List.Count == 0)
 				{
-					messageNumber = VaultHandler.OPERATION_FAILED;
+					messageNumber = Messages.DataNotFound;
 					messageText = "No Adjustments match the current selection.";
 					messageCode = "Business.Commerce.CurrencyEngine.Adjustments.Load.AdjustmentsNotFound";
 					return;

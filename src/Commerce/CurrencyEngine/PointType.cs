@@ -454,6 +454,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 
             try
             {
+				this.messageParams.Clear();
 				if (this.Loaded)
 				{
 					location = "Saving PointType: " + this.PointTypeId;
@@ -701,6 +702,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 
             try
             {
+				this.messageParams.Clear();
 				if (this.Loaded)
 				{
 					location = "Saving PointType: " + this.PointTypeId;
