@@ -7,3 +7,5 @@
 \ir customers.sql
 \ir membership.sql
 \ir accounting.sql
+\ir catalog.sql
+\ir orders.sql

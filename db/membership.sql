@@ -548,8 +548,8 @@ $$;
 
 -- ---- Gift codes ---------------------------------------------------------------------------------
 
--- A gift code given to an account. Its customer is the account's primary customer, or in a
--- customer's list the customer, whose account holds it.
+-- A gift code given to an account, good for a year. Its customer is the account's primary
+-- customer, or in a customer's list the customer, whose account holds it.
 CREATE TABLE giftcode (
     accountgiftid serial PRIMARY KEY,
     giftcode varchar(50) NOT NULL,
@@ -560,7 +560,7 @@ CREATE TABLE giftcode (
     orderid int4,
     redemptiondate timestamp,
     declinedate timestamp,
-    expirationdate timestamp,
+    expirationdate timestamp NOT NULL DEFAULT (now() + interval '1 year'),
     productsegmentvaluecode varchar(24)
 );
 
@@ -612,23 +612,28 @@ $$;
 
 CREATE TABLE passwordhintquestion (
     passwordhintquestionid serial PRIMARY KEY,
-    question varchar(255) NOT NULL
+    question varchar(255) NOT NULL,
+    programurn varchar(255)
 );
 
--- The questions a sign-up page offers.
+-- The questions a sign-up page offers, in every program (programurn NULL).
 INSERT INTO passwordhintquestion (question) VALUES
     ('What is your mother''s maiden name?'),
     ('What was the name of your first pet?'),
     ('In what city were you born?'),
     ('What was the name of your elementary school?');
 
-CREATE FUNCTION getpasswordhintquestion(passwordhintquestionid int4) RETURNS SETOF passwordhintquestion
-LANGUAGE sql STABLE AS $$
-    SELECT * FROM passwordhintquestion q WHERE q.passwordhintquestionid = getpasswordhintquestion.passwordhintquestionid
+CREATE FUNCTION getpasswordhintquestion(passwordhintquestionid int4)
+RETURNS TABLE (passwordhintquestionid int4, question varchar) LANGUAGE sql STABLE AS $$
+    SELECT q.passwordhintquestionid, q.question FROM passwordhintquestion q WHERE q.passwordhintquestionid = $1
 $$;
 
-CREATE FUNCTION getpasswordhintquestionlistall() RETURNS SETOF passwordhintquestion LANGUAGE sql STABLE AS $$
-    SELECT * FROM passwordhintquestion q ORDER BY q.passwordhintquestionid
+-- The questions of a program: its own and those of every program.
+CREATE FUNCTION getpasswordhintquestionlistall(programurn varchar)
+RETURNS TABLE (passwordhintquestionid int4, question varchar) LANGUAGE sql STABLE AS $$
+    SELECT q.passwordhintquestionid, q.question FROM passwordhintquestion q
+    WHERE q.programurn IS NULL OR upper(q.programurn) = upper($1)
+    ORDER BY q.passwordhintquestionid
 $$;
 
 -- ---- Account groups and annual balances ---------------------------------------------------------
@@ -799,3 +804,9 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 RESET check_function_bodies;
+
+-- The types Account.AcceptTermsAndConditions records, from the call center or the web site
+-- (added by membership part two).
+INSERT INTO accounthistorytype (code, name, descr, displayoncustomerwebfl, accounthistoryshowfl) VALUES
+    ('RequestActivate', 'Terms Accepted', 'The customer accepted the terms and conditions.', true, true),
+    ('RequestActivateFromWeb', 'Terms Accepted on the Web', 'The customer accepted the terms and conditions on the web site.', true, true);

@@ -291,6 +291,19 @@ LANGUAGE sql STABLE AS $$
     ORDER BY r.name, r.roleid
 $$;
 
+-- A reward's roles, with the reward's link to each (RewardRoleAssociation.SetValues). The links are
+-- the catalogue's awardroleassociation rows (db/catalog.sql, loaded later), so the body is checked
+-- when it is called.
+SET check_function_bodies = false;
+CREATE FUNCTION getrolelistbyaward(awardid int4)
+RETURNS TABLE (roleid int4, name varchar, code varchar, descr varchar, adjustmentlimit int4, awardid int4, associationid int4)
+LANGUAGE sql STABLE AS $$
+    SELECT r.roleid, r.name, r.code, r.descr, r.adjustmentlimit, ar.awardid, ar.associationid
+    FROM role r JOIN awardroleassociation ar ON ar.roleid = r.roleid
+    WHERE ar.awardid = getrolelistbyaward.awardid ORDER BY r.name, r.roleid
+$$;
+RESET check_function_bodies;
+
 CREATE FUNCTION savenewrole(name varchar, descr varchar, adjustmentlimit int4, code varchar, OUT roleid int4)
 LANGUAGE sql AS $$
     INSERT INTO role (name, descr, adjustmentlimit, code)

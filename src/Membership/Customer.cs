@@ -885,6 +885,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 											messageNumber = 1000;
 											messageText = "Customer not found.";
 											messageCode = "Business.Membership.Customer.Login.CustomerNotFound";
+											break;
 										}
 									} finally {
 										if (loginReader != null) ((IDisposable)loginReader).Dispose();

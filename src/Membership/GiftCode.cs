@@ -680,6 +680,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				promoSegmentValueID = SqlAccessor.GetIntValue(reader, PROMOSEGMENTIDFIELD);
 				errorMessage = "Getting ProductSegmentValueCode from the reader";
 				productSegmentValueCode = SqlAccessor.GetStringValue(reader, PRODUCTSEGMENTVALUECODEFIELD);
+				errorMessage = "Getting OrderID from the reader";
+				orderID = SqlAccessor.GetIntValue(reader, ORDERIDFIELD);
 				errorMessage = "Getting ExpirationDate from the reader";
 				expirationDate = SqlAccessor.GetDateTimeValue(reader, EXPIRATIONDATEIDFIELD);
 

@@ -19,5 +19,26 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 				: (DescriptionAttribute[])field.GetCustomAttributes(typeof(DescriptionAttribute), false);
 			return attributes.Length > 0 ? attributes[0].Description : name;
 		}
+
+		/// <summary>
+		/// The value of the enumeration named by the text (a member name or number), or the default
+		/// value when the text is empty or names no member.
+		/// </summary>
+		public static object OptimisticParse(Type enumType, string value, bool ignoreCase, object defaultValue)
+		{
+			if (value == null || value.Trim().Length == 0)
+			{
+				return defaultValue;
+			}
+			try
+			{
+				object result = Enum.Parse(enumType, value.Trim(), ignoreCase);
+				return Enum.IsDefined(enumType, result) ? result : defaultValue;
+			}
+			catch (ArgumentException)
+			{
+				return defaultValue;
+			}
+		}
 	}
 }

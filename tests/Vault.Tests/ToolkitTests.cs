@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using Obvifen.PRIVAVEX.DataAccess;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Geography;
+using Factory = Obvifen.PRIVAVEX.Vault.Core.Business.Geography.Factory;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Security;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;

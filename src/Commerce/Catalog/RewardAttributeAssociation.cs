@@ -59,5 +59,11 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 			base.BuildSaveNewParameters(ref parameters);
 			parameters.Add(new SqlAccessor.Parameter("@" + SEQNOFIELD, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.seqNo, 4));
 		}
+
+		protected override void BuildSaveExistingParameters(ref ArrayList parameters)
+		{
+			base.BuildSaveExistingParameters(ref parameters);
+			parameters.Add(new SqlAccessor.Parameter("@" + SEQNOFIELD, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.seqNo, 4));
+		}
 	}
 }

@@ -391,6 +391,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 			// Insert or update is chosen from Loaded alone. Neither path throws on invalid data:
 			// it returns with messageNumber 100 and the text of the last check that failed.
 			string stepName										= "";
+			this.messageParams.Clear();
 			
         try
 			{
@@ -425,6 +426,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 			// Same choice as Save(), but the procedure runs on the caller's connection and
 			// transaction. Commit and rollback are left to the caller.
 			string stepName										= "";
+			this.messageParams.Clear();
 			
 			try
 			{

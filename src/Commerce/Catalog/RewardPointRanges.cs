@@ -97,7 +97,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 				parameters = new ArrayList();
 
 				state = "Adding parameters";
-				parameters.Add(new SqlAccessor.Parameter("@AccountId", SqlAccessor.DataTypes.varChar, SqlAccessor.ParamDirections.Input, accountIdFilter, 4));
+				parameters.Add(new SqlAccessor.Parameter("@AccountId", SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, accountIdFilter, 4));
 				parameters.Add(new SqlAccessor.Parameter("@IncludeCustomerWebRewards", SqlAccessor.DataTypes.bitType, SqlAccessor.ParamDirections.Input, includeCustomerWebRewardsFilter, 1));
 				parameters.Add(new SqlAccessor.Parameter("@IncludeServiceCenterRewards", SqlAccessor.DataTypes.bitType, SqlAccessor.ParamDirections.Input, includeServiceCenterRewardsFilter, 1));
 

@@ -98,7 +98,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 				// All enrollments are loaded, then filtered to code "C", and the first match is
 				// the one used.
 				enrgrp.Load();
-				enrgrp.FindByCode("C");
+				enrgrp = enrgrp.FindByCode("C");
 				Enrollment enr = new Enrollment();
 				foreach(Enrollment e1 in enrgrp)
 				{enr = e1;break;} 
@@ -395,8 +395,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 			try
 			{
 				currentTask = "Recording an account consolidation.";
-				// One history object is saved twice, once for each account, with only AccountId
-				// and CustomerId changed between the saves.
+				// One history object is saved twice, once for each account, with its id cleared and
+				// AccountId and CustomerId changed between the saves, so each save adds an entry.
 				ah = Membership.Factory.CurrentFactory.CreateAccountHistory();
 				ah.LogonUser = logonUser;
 				ah.FollowUp = false;
@@ -416,6 +416,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 					messageParams = ah.MessageParams;
 					return;
 				}
+				ah.AccountHistoryId = 0;
 				ah.AccountId = destination.AccountId;
 				// The destination's CurrentCustomer is never loaded in Consolidate, so this is
 				// whatever CustomerId the loaded account already holds.
