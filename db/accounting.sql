@@ -1,8 +1,9 @@
 -- Accounting: fee types, fees (by award and by air award), general ledger entry types and the
 -- general ledger. Payment method, currency and point types are the currency engine's tables
--- (db/currency.sql): fees and ledger entries keep the codes the library sends and read the ids
--- back through those tables, in plpgsql so that the load order does not matter. Codes are matched
--- without regard to case, as SQL Server's default collation does.
+-- (db/currency.sql) and sources the orders' (db/orders.sql): fees and ledger entries keep the
+-- codes the library sends and read the ids back through those tables, in plpgsql so that the
+-- load order does not matter. Codes are matched without regard to case, as SQL Server's default
+-- collation does.
 
 -- ---- Fee types ---------------------------------------------------------------------------------
 
@@ -244,7 +245,8 @@ BEGIN
     SELECT g.generalledgerentryid, g.amount, g.date, g.generalledgerentrytypeid, t.code,
         (SELECT p.paymentmethodtypeid FROM paymentmethodtype p WHERE lower(p.code) = lower(g.paymentmethodtypecode) LIMIT 1),
         (SELECT c.currencytypeid FROM currencytype c WHERE lower(c.code) = lower(g.currencytypecode) LIMIT 1),
-        g.paymentmethodtypecode, g.currencytypecode, g.feeid, NULL::int4, g.sourcecode, g.accountid
+        g.paymentmethodtypecode, g.currencytypecode, g.feeid,
+        (SELECT s.sourceid FROM source s WHERE lower(s.code) = lower(g.sourcecode) LIMIT 1), g.sourcecode, g.accountid
     FROM generalledgerentry g JOIN generalledgerentrytype t ON t.generalledgerentrytypeid = g.generalledgerentrytypeid
     WHERE g.generalledgerentryid = ANY (generalledgerentryrows.ids)
     ORDER BY g.date, g.generalledgerentryid;

@@ -9,3 +9,4 @@
 \ir accounting.sql
 \ir catalog.sql
 \ir orders.sql
+\ir cart.sql
