@@ -89,12 +89,11 @@ RETURNS void LANGUAGE sql AS $$
     WHERE c.shoppingcartitemcustomizationid = $1
 $$;
 
--- Returns the deleted rows' ids: Remove counts them (ExecuteNonQuery's rows) to tell a deleted
--- customisation from a missing one.
+-- Remove reads RunSP's count of rows deleted, which the stand-in does not report for a procedure
+-- call (SqlClient gets -1), so Remove sets its "not found" message even when the row is deleted.
 CREATE FUNCTION loyaltyhq.deleteshoppingcartitemcustomization(shoppingcartitemcustomizationid int4)
-RETURNS TABLE (deletedid int4) LANGUAGE sql AS $$
+RETURNS void LANGUAGE sql AS $$
     DELETE FROM shoppingcartitemcustomization c WHERE c.shoppingcartitemcustomizationid = $1
-    RETURNING c.shoppingcartitemcustomizationid
 $$;
 
 -- WishList / WishListItem: an item's row carries its reward's columns (WishListItem.SetValues

@@ -452,6 +452,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                 if (iIndex >= 0)
                 {
                     ((ShoppingCartItem)InnerList[iIndex]).ItemCustomAttributes = itemCustomAttributes;
+                    ((ShoppingCartItem)InnerList[iIndex]).OrderItemCustomizations = itemCustomizations;
                 }
 
                 // Loop through all of the custom attributes in the shopping cart item.
@@ -507,11 +508,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
         {
             try
             {
-                // This overload tests iIndex > 0, unlike the Reward overload's >= 0. An item added
-                // or merged at index 0 never receives its custom attributes, and neither does a
-                // rejected add.
+                // Add(rewardId, quantity) returns 0 both for a rejected reward and for an item at
+                // index 0, so the message tells them apart: a rejected add receives no attributes.
                 int iIndex = Add(rewardId, quantity);
-                if (iIndex > 0)
+                if (this.messageNumber == SUCCESS)
                 {
                     ((ShoppingCartItem)InnerList[iIndex]).ItemCustomAttributes = itemCustomAttributes;
                 }

@@ -285,7 +285,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                 this.messageNumber = 0;
                 this.messageText = "ShoppingCartItemCustomAttribute " + this.shoppingCartItemCustomAttributeId.ToString() + " was updated successfully.";
                 this.messageCode = "Business.Membership.Address.SaveExisting.AddressUpdateSuccessful";
-                this.messageParams.Add("#m#ShoppingCartItemCustomAttributeId#m#", this.shoppingCartItemCustomAttributeId);
+                this.messageParams["#m#ShoppingCartItemCustomAttributeId#m#"] = this.shoppingCartItemCustomAttributeId;
             }
             catch (VaultException vEx)
             {
@@ -320,7 +320,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                 this.messageNumber = 0;
                 this.messageText = "ShoppingCartItemCustomAttribute " + this.shoppingCartItemCustomAttributeId.ToString() + " was updated successfully.";
                 this.messageCode = "Business.Membership.Address.SaveExisting.AddressUpdateSuccessful";
-                this.messageParams.Add("#m#ShoppingCartItemCustomAttributeId#m#", this.shoppingCartItemCustomAttributeId);
+                this.messageParams["#m#ShoppingCartItemCustomAttributeId#m#"] = this.shoppingCartItemCustomAttributeId;
             }
             catch (VaultException vEx)
             {
@@ -389,7 +389,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                 this.messageNumber = 0;
                 this.messageText = "ShoppingCartItemCustomAttribute " + this.shoppingCartItemCustomAttributeId.ToString() + " was inserted successfully.";
                 this.messageCode = "Business.Membership.Address.SaveNew.AddressInsertSuccessful";
-                this.messageParams.Add("#m#ShoppingCartItemCustomAttribute#m#", this.shoppingCartItemCustomAttributeId);
+                this.messageParams["#m#ShoppingCartItemCustomAttribute#m#"] = this.shoppingCartItemCustomAttributeId;
             }
             catch (VaultException vEx)
             {
@@ -428,7 +428,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                 this.messageNumber = 0;
                 this.messageText = "ShoppingCartItemCustomAttribute " + this.shoppingCartItemCustomAttributeId.ToString() + " was inserted successfully.";
                 this.messageCode = "Business.Membership.Address.SaveNew.AddressInsertSuccessful";
-                this.messageParams.Add("#m#ShoppingCartItemCustomAttribuiteId#m#", this.shoppingCartItemCustomAttributeId);
+                this.messageParams["#m#ShoppingCartItemCustomAttribuiteId#m#"] = this.shoppingCartItemCustomAttributeId;
             }
             catch (VaultException vEx)
             {
@@ -480,7 +480,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                     this.messageNumber = 0;
                     this.messageText = "ShoppingCartItemCustomAttribute " + this.shoppingCartItemCustomAttributeId.ToString() + " was updated successfully.";
                     this.messageCode = "Business.Membership.Address.SaveExisting.AddressUpdateSuccessful";
-                    this.messageParams.Add("#m#ShoppingCartItemCustomAttributeId#m#", this.shoppingCartItemCustomAttributeId);
+                    this.messageParams["#m#ShoppingCartItemCustomAttributeId#m#"] = this.shoppingCartItemCustomAttributeId;
                 }
             }
             catch (VaultException vEx)
@@ -534,7 +534,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                     this.messageNumber = 0;
                     this.messageText = "ShoppingCartItemCustomAttribute " + this.shoppingCartItemCustomAttributeId.ToString() + " was updated successfully.";
                     this.messageCode = "Business.Membership.Address.SaveExisting.AddressUpdateSuccessful";
-                    this.messageParams.Add("#m#ShoppingCartItemCustomAttributeId#m#", this.shoppingCartItemCustomAttributeId);
+                    this.messageParams["#m#ShoppingCartItemCustomAttributeId#m#"] = this.shoppingCartItemCustomAttributeId;
                 }
             }
             catch (VaultException vEx)
@@ -593,7 +593,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                     this.messageNumber = 1000;
                     this.messageText = "No ShoppingCartItemCustomAttribute record was found for the id: " + this.shoppingCartItemCustomAttributeId.ToString();
                     this.messageCode = "Business.Membership.Address.Load.AddressNotFound";
-                    this.messageParams.Add("#m#ShoppingCartItemCustomAttributeId#m#", this.shoppingCartItemCustomAttributeId);
+                    this.messageParams["#m#ShoppingCartItemCustomAttributeId#m#"] = this.shoppingCartItemCustomAttributeId;
                 }
             }
             catch (VaultException vEx)

@@ -157,7 +157,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					this.messageText = "ShoppingCartItemCustomization Record: " + ShoppingCartItemCustomizationID.ToString() + " was updated successfully.";
 					this.messageCode = MessagePrefix + "ShoppingCartItemCustomizationUpdateSuccessful";
 					
-					this.messageParams.Add("#m#ShoppingCartItemCustomizationID#m#", ShoppingCartItemCustomizationID);
+					this.messageParams["#m#ShoppingCartItemCustomizationID#m#"] = ShoppingCartItemCustomizationID;
 				}
 			}
 			catch(VaultException vex)
@@ -203,7 +203,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					this.messageText = "ShoppingCartItemCustomization Record: " + ShoppingCartItemCustomizationID.ToString() + " was updated successfully.";
 					this.messageCode = MessagePrefix + "ShoppingCartItemCustomizationUpdateSuccessful";
 					
-					this.messageParams.Add("#m#ShoppingCartItemCustomizationID#m#", ShoppingCartItemCustomizationID);
+					this.messageParams["#m#ShoppingCartItemCustomizationID#m#"] = ShoppingCartItemCustomizationID;
 				}
 			}
 			catch(VaultException vex)
@@ -256,7 +256,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					this.messageText = "ShoppingCartItemCustomization Record: " + ShoppingCartItemCustomizationID.ToString() + " was inserted successfully.";
 					this.messageCode = MessagePrefix + "ShoppingCartItemCustomizationInsertSuccessful";
 					
-					this.messageParams.Add("#m#ShoppingCartItemCustomizationID#m#", ShoppingCartItemCustomizationID);
+					this.messageParams["#m#ShoppingCartItemCustomizationID#m#"] = ShoppingCartItemCustomizationID;
 				}
 			}
 			catch(VaultException vex)
@@ -301,7 +301,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					this.messageText = "ShoppingCartItemCustomization Record: " + ShoppingCartItemCustomizationID.ToString() + " was inserted successfully.";
 					this.messageCode = MessagePrefix + "ShoppingCartItemCustomizationInsertSuccessful";
 					
-					this.messageParams.Add("#m#ShoppingCartItemCustomizationID#m#", ShoppingCartItemCustomizationID);
+					this.messageParams["#m#ShoppingCartItemCustomizationID#m#"] = ShoppingCartItemCustomizationID;
 				}
 			}
 			catch(VaultException vex)
