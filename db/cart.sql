@@ -91,9 +91,11 @@ $$;
 
 -- Remove reads RunSP's count of rows deleted, which the stand-in does not report for a procedure
 -- call (SqlClient gets -1), so Remove sets its "not found" message even when the row is deleted.
+-- Returns the number of rows deleted, which Remove reads as the procedure's row count.
 CREATE FUNCTION loyaltyhq.deleteshoppingcartitemcustomization(shoppingcartitemcustomizationid int4)
-RETURNS void LANGUAGE sql AS $$
-    DELETE FROM shoppingcartitemcustomization c WHERE c.shoppingcartitemcustomizationid = $1
+RETURNS int4 LANGUAGE sql AS $$
+    WITH d AS (DELETE FROM shoppingcartitemcustomization c WHERE c.shoppingcartitemcustomizationid = $1 RETURNING 1)
+    SELECT count(*)::int4 FROM d
 $$;
 
 -- WishList / WishListItem: an item's row carries its reward's columns (WishListItem.SetValues

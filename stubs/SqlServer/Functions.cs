@@ -22,6 +22,9 @@ sealed record PgFunction(string Schema, string Name, bool IsProcedure, string Re
 {
     public bool HasOutArgs => Args.Any(a => a.Mode is 'o' or 'b');
     public bool IsVoid => ReturnType == "void" && !HasOutArgs;
+    // A single integer (no set, no OUT args) is the number of rows the procedure changed, as
+    // SQL Server reports it to ExecuteNonQuery.
+    public bool IsRowCount => !ReturnsSet && !HasOutArgs && ReturnType is "integer" or "bigint" or "smallint";
 }
 
 static class Functions

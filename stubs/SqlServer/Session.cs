@@ -12,7 +12,7 @@ sealed class Session(Socket socket, string pgConnectionString)
 {
     const byte Done = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF;
     const int DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttn = 0x20;
-    const int CmdSelect = 0xC1, CmdExecute = 0xE0;
+    const int CmdSelect = 0xC1, CmdUpdate = 0xC5, CmdExecute = 0xE0;
     const string ServerName = "SqlServerStandIn";
     static int lastSpid = 50;
 
@@ -255,6 +255,11 @@ sealed class Session(Socket socket, string pgConnectionString)
         try
         {
             if (f.IsVoid) await cmd.ExecuteNonQueryAsync();
+            else if (f.IsRowCount)
+            {
+                object? count = await cmd.ExecuteScalarAsync();
+                w.Done(DoneInProc, DoneMore | DoneCount, CmdUpdate, count is null or DBNull ? 0 : Convert.ToInt64(count));
+            }
             else
             {
                 await using var reader = await cmd.ExecuteReaderAsync();

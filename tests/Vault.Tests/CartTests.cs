@@ -437,6 +437,20 @@ namespace Vault.Tests
 		}
 
 		[Fact]
+		public void RemovingACustomizationTwiceFindsNothingTheSecondTime()
+		{
+			ShoppingCartItemCustomization customization = Customization(UniqueNumber(), "NAME", "Ada");
+			customization.Save();
+
+			customization.Remove();
+			Assert.Equal(0, customization.MessageNumber);
+
+			customization.Remove();
+			Assert.Equal(1000, customization.MessageNumber);
+			Assert.Equal("Business.Commerce.ShoppingCartItemCustomization.Load.ShoppingCartItemCustomizationNotFound", customization.MessageCode);
+		}
+
+		[Fact]
 		public void AnItemCustomizationNeedsItsItemACodeOfUpToTenCharactersAndAValue()
 		{
 			ShoppingCartItemCustomization noItem = Customization(0, "NAME", "Ada");
