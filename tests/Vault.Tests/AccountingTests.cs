@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Accounting;
@@ -7,6 +6,7 @@ using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using AccountingFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Accounting.Factory;
 using CurrencyFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine.Factory;
 
@@ -19,28 +19,7 @@ namespace Vault.Tests
 	/// </summary>
 	public class AccountingTests
 	{
-		private static readonly Random random = new Random();
-
 		private static AccountingFactory F { get { return AccountingFactory.CurrentFactory; } }
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-		}
-
-		private static int UniqueNumber()
-		{
-			lock (random) { return random.Next(100000000, 2000000000); }
-		}
-
-		private static void Sql(string sql)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				new SqlCommand(sql, conn).ExecuteNonQuery();
-			}
-		}
 
 		private static FeeType NewFeeType()
 		{

@@ -1,10 +1,9 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using CatalogFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog.Factory;
 using CommerceFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Factory;
 using MembershipFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Membership.Factory;
@@ -20,28 +19,7 @@ namespace Vault.Tests
 	/// </summary>
 	public class CartTests
 	{
-		private static readonly Random random = new Random();
-
 		private static CommerceFactory F { get { return CommerceFactory.CurrentFactory; } }
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		private static int UniqueNumber()
-		{
-			lock (random) { return random.Next(100000000, 2000000000); }
-		}
-
-		private static int Sql(string sql)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				return Convert.ToInt32(new SqlCommand(sql, conn).ExecuteScalar());
-			}
-		}
 
 		/// <summary>A reward of a new reward type, in stock unless told otherwise.</summary>
 		private static Reward NewReward(decimal points, Action<Reward> set = null, string onHand = "ONHAND")
@@ -49,7 +27,7 @@ namespace Vault.Tests
 			Reward reward = CatalogFactory.CurrentFactory.CreateReward();
 			reward.Name = Unique("Reward ");
 			reward.Points = points;
-			reward.RewardTypeId = Sql("INSERT INTO awardtype (awardtypename, code) VALUES ('Merchandise', '" + Unique("T") + "') RETURNING awardtypeid");
+			reward.RewardTypeId = SqlInt("INSERT INTO awardtype (awardtypename, code) VALUES ('Merchandise', '" + Unique("T") + "') RETURNING awardtypeid");
 			if (set != null)
 			{
 				set(reward);
@@ -64,7 +42,7 @@ namespace Vault.Tests
 		/// <summary>A fee of the type on the reward, in primary points or by credit card.</summary>
 		private static void Fee(Reward reward, string feeTypeCode, decimal amount, bool creditCard)
 		{
-			int feeId = Sql("INSERT INTO fee (amount, feetypeid, code, name, paymentmethodtypecode, pointtypecode) SELECT " + amount
+			int feeId = SqlInt("INSERT INTO fee (amount, feetypeid, code, name, paymentmethodtypecode, pointtypecode) SELECT " + amount
 				+ ", feetypeid, '" + Unique("F") + "', 'Fee', '" + (creditCard ? "CREDIT', NULL" : "POINTS', 'Primary'")
 				+ " FROM feetype WHERE code = '" + feeTypeCode + "' RETURNING feeid");
 			Sql("INSERT INTO awardfeeassociation (awardid, feeid) VALUES (" + reward.RewardId + ", " + feeId + ") RETURNING 1");
@@ -73,8 +51,8 @@ namespace Vault.Tests
 		/// <summary>A custom attribute of the reward with the given properties; returns its id.</summary>
 		private static int CustomAttribute(Reward reward, params string[] properties)
 		{
-			int typeId = Sql("INSERT INTO awardattributetype (code, name, seqno) VALUES ('Amount', 'Amount', 1) RETURNING attributetypeid");
-			int id = Sql("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", 'Amount', 'AMT') RETURNING customattributeid");
+			int typeId = SqlInt("INSERT INTO awardattributetype (code, name, seqno) VALUES ('Amount', 'Amount', 1) RETURNING attributetypeid");
+			int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", 'Amount', 'AMT') RETURNING customattributeid");
 			Sql("INSERT INTO awardcustomattribute (awardid, customattributeid) VALUES (" + reward.RewardId + ", " + id + ") RETURNING 1");
 			for (int i = 0; i < properties.Length; i += 2)
 			{
@@ -93,7 +71,7 @@ namespace Vault.Tests
 		{
 			int accountId = CurrencyEngineTests.NewAccount().AccountId;
 			Sql("UPDATE account SET enrollmentstatuscode = '" + enrollmentStatus + "' WHERE accountid = " + accountId + " RETURNING 1");
-			int valueId = Sql("WITH s AS (INSERT INTO segment (code, name, descr) VALUES ('" + Unique("S") + "', 'Tier', 'Tier') RETURNING segmentid) "
+			int valueId = SqlInt("WITH s AS (INSERT INTO segment (code, name, descr) VALUES ('" + Unique("S") + "', 'Tier', 'Tier') RETURNING segmentid) "
 				+ "INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, '" + Unique("V") + "', 'Gold', 'Gold' FROM s RETURNING segmentvalueid");
 			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + valueId + ") RETURNING 1");
 			foreach (Reward reward in offered)

@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
-using System.Configuration;
-using System.Data.SqlClient;
-using System.IO;
 using System.Web;
-using System.Web.SessionState;
 using System.Xml;
 using Obvifen.PRIVAVEX.Vault.Core.Business;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog;
@@ -12,6 +8,7 @@ using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Obvifen.PRIVAVEX.Vault.Toolkit.Enumerations;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using BusinessFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Factory;
 using CatalogFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog.Factory;
 using MembershipFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Membership.Factory;
@@ -26,44 +23,16 @@ namespace Vault.Tests
 	/// </summary>
 	public class CatalogTests : IDisposable
 	{
-		private static readonly Random random = new Random();
 		private readonly string programUrn = Unique("urn:catalog:");
 
 		public CatalogTests()
 		{
-			if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
-			{
-				AppDomain.CurrentDomain.SetData(".appVPath", "/");
-				AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-			}
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://catalog.example.com/default.aspx", ""), new HttpResponse(TextWriter.Null));
-			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("catalog",
-				new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			HttpContext.Current.Session["CurrentProgramUrn"] = programUrn;
+			BeAWebPage(programUrn);
 		}
 
 		public void Dispose()
 		{
 			HttpContext.Current = null;
-		}
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		private static int UniqueNumber()
-		{
-			lock (random) { return random.Next(100000000, 2000000000); }
-		}
-
-		private static int Sql(string sql)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				return Convert.ToInt32(new SqlCommand(sql, conn).ExecuteScalar());
-			}
 		}
 
 		private static Reward NewReward(string name, decimal points, Action<Reward> set = null)
@@ -98,9 +67,9 @@ namespace Vault.Tests
 		/// <summary>A reward segment value (of a new segment) in the program; returns its id.</summary>
 		private int NewSegmentValue(string code)
 		{
-			int segmentId = Sql("INSERT INTO segment (code, name, descr, isrewardsegment) VALUES ('" + Unique("S")
+			int segmentId = SqlInt("INSERT INTO segment (code, name, descr, isrewardsegment) VALUES ('" + Unique("S")
 				+ "', 'Rewards', 'Reward segment', true) RETURNING segmentid");
-			int id = Sql("INSERT INTO segmentvalue (segmentid, code, name, descr) VALUES (" + segmentId + ", '" + code
+			int id = SqlInt("INSERT INTO segmentvalue (segmentid, code, name, descr) VALUES (" + segmentId + ", '" + code
 				+ "', 'Value', 'Value') RETURNING segmentvalueid");
 			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid) VALUES ('" + programUrn + "', " + id + ") RETURNING 1");
 			return id;
@@ -117,7 +86,7 @@ namespace Vault.Tests
 
 		private static int Inventory(Reward reward, string productCode, string status)
 		{
-			return Sql("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (" + reward.RewardId
+			return SqlInt("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (" + reward.RewardId
 				+ ", 'Stock', '" + productCode + "', '" + status + "') RETURNING awardinventoryid");
 		}
 
@@ -254,8 +223,8 @@ namespace Vault.Tests
 			Assert.Equal(category.Code, ((RewardCategory)CatalogFactory.CurrentFactory.CreateRewards().GetCategoryList(accountId)[0]).Code);
 
 			string user = Unique("u");
-			int userId = Sql("INSERT INTO vaultuser (logonuser, lastname, firstname, password) VALUES ('" + user + "', 'L', 'F', 'p') RETURNING userid");
-			int roleId = Sql("INSERT INTO role (name, code, descr) VALUES ('Desks', '" + Unique("R") + "', 'd') RETURNING roleid");
+			int userId = SqlInt("INSERT INTO vaultuser (logonuser, lastname, firstname, password) VALUES ('" + user + "', 'L', 'F', 'p') RETURNING userid");
+			int roleId = SqlInt("INSERT INTO role (name, code, descr) VALUES ('Desks', '" + Unique("R") + "', 'd') RETURNING roleid");
 			Sql("INSERT INTO userrole (userid, roleid) VALUES (" + userId + ", " + roleId + ") RETURNING 1");
 			Sql("INSERT INTO awardroleassociation (awardid, roleid) VALUES (" + desk.RewardId + ", " + roleId + ") RETURNING 1");
 			Assert.Equal("Desk " + word, Names(Load(r => { byAccount(r); r.UserNameFilter = user; })));
@@ -309,19 +278,19 @@ namespace Vault.Tests
 		public void ARewardLoadsAloneWithItsFeesInventoryAttributesAndCustomAttributes()
 		{
 			Reward saved = NewReward("Watch", 1200, r => { r.RushShipFlag = true; r.RushShipFee = 12.5m; r.TierID = 3; r.IsCertificate = true; });
-			int feeId = Sql("INSERT INTO fee (amount, feetypeid, code, name) SELECT 40, feetypeid, 'RS', 'Rush' FROM feetype WHERE code = 'RushShip' RETURNING feeid");
+			int feeId = SqlInt("INSERT INTO fee (amount, feetypeid, code, name) SELECT 40, feetypeid, 'RS', 'Rush' FROM feetype WHERE code = 'RushShip' RETURNING feeid");
 			RewardFeeAssociation feeLink = CatalogFactory.CurrentFactory.CreateRewardFeeAssociation();
 			feeLink.AwardId = saved.RewardId;
 			feeLink.FeeId = feeId;
 			feeLink.Save();
 			Inventory(saved, Unique("P"), "ONHAND");
-			int typeId = Sql("INSERT INTO awardattributetype (code, name, seqno) VALUES ('Size', 'Size', 1) RETURNING attributetypeid");
-			int attributeId = Sql("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (" + typeId + ", 'Large', 'L') RETURNING attributeid");
+			int typeId = SqlInt("INSERT INTO awardattributetype (code, name, seqno) VALUES ('Size', 'Size', 1) RETURNING attributetypeid");
+			int attributeId = SqlInt("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (" + typeId + ", 'Large', 'L') RETURNING attributeid");
 			RewardAttributeAssociation attributeLink = CatalogFactory.CurrentFactory.CreateRewardAttributeAssociation();
 			attributeLink.RewardId = saved.RewardId;
 			attributeLink.AttributeId = attributeId;
 			attributeLink.Save();
-			int customId = Sql("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", 'Engraving', 'ENG') RETURNING customattributeid");
+			int customId = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", 'Engraving', 'ENG') RETURNING customattributeid");
 			Sql("INSERT INTO awardcustomattribute (awardid, customattributeid) VALUES (" + saved.RewardId + ", " + customId + ") RETURNING 1");
 
 			Reward reward = CatalogFactory.CurrentFactory.CreateReward();
@@ -480,12 +449,12 @@ namespace Vault.Tests
 		public void AttributesLoadByRewardAndTypeAndCompareTheirSelections()
 		{
 			Reward reward = NewReward("Shirt", 50);
-			int typeId = Sql("INSERT INTO awardattributetype (code, name, seqno) VALUES ('" + Unique("A") + "', 'Colour', 2) RETURNING attributetypeid");
+			int typeId = SqlInt("INSERT INTO awardattributetype (code, name, seqno) VALUES ('" + Unique("A") + "', 'Colour', 2) RETURNING attributetypeid");
 			int[] ids = new int[3];
 			string[] codes = { "RED", "BLUE", "GREEN" };
 			for (int i = 0; i < 3; i++)
 			{
-				ids[i] = Sql("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (" + typeId + ", '" + codes[i] + "', '" + codes[i] + "') RETURNING attributeid");
+				ids[i] = SqlInt("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (" + typeId + ", '" + codes[i] + "', '" + codes[i] + "') RETURNING attributeid");
 			}
 			for (int i = 0; i < 2; i++)
 			{
@@ -539,10 +508,10 @@ namespace Vault.Tests
 		public void CustomAttributesLoadWithPropertiesAndTakeTheirDisplayForms()
 		{
 			Reward reward = NewReward("Gift card", 0);
-			int typeId = Sql("INSERT INTO awardattributetype (code, name) VALUES ('CUSTOMIZATION', 'Customization') RETURNING attributetypeid");
+			int typeId = SqlInt("INSERT INTO awardattributetype (code, name) VALUES ('CUSTOMIZATION', 'Customization') RETURNING attributetypeid");
 			Func<string, int, string, int> custom = (name, seq, properties) =>
 			{
-				int id = Sql("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", '" + name + "', '" + name + "') RETURNING customattributeid");
+				int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", '" + name + "', '" + name + "') RETURNING customattributeid");
 				Sql("INSERT INTO awardcustomattribute (awardid, customattributeid, seqno) VALUES (" + reward.RewardId + ", " + id + ", " + seq + ") RETURNING 1");
 				foreach (string pair in properties.Split(';'))
 				{
@@ -597,7 +566,7 @@ namespace Vault.Tests
 			int segmentValueId = NewSegmentValue(Unique("SV"));
 			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + segmentValueId + ") RETURNING 1");
 			Offer(NewReward("Web only", 2990, r => r.CustomerWebDisplayFlag = true), segmentValueId);
-			int rangeId = Sql("INSERT INTO awardpointrange (minpoints, maxpoints, displaytext) VALUES (2900, 3000, '2900 - 3000') RETURNING pointrangeid");
+			int rangeId = SqlInt("INSERT INTO awardpointrange (minpoints, maxpoints, displaytext) VALUES (2900, 3000, '2900 - 3000') RETURNING pointrangeid");
 			RewardPointRanges ranges = CatalogFactory.CurrentFactory.CreateRewardPointRanges();
 			ranges.LoadLimitsByAccount(accountId);
 			Assert.True(ranges.Loaded);

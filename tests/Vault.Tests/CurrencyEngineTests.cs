@@ -1,16 +1,12 @@
 using System;
 using System.Collections;
-using System.Configuration;
-using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
-using System.Web;
-using System.Web.SessionState;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Security;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using CurrencyFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine.Factory;
 using MembershipFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Membership.Factory;
 using SecurityFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Security.Factory;
@@ -26,24 +22,10 @@ namespace Vault.Tests
 	{
 		private static readonly Random random = new Random();
 
-		internal static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
 		/// <summary>An account id no other test uses (adjustments need no account row).</summary>
 		internal static int NewAccountId()
 		{
 			lock (random) { return random.Next(1000000000, 2000000000); }
-		}
-
-		internal static object Sql(string sql)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				return new SqlCommand(sql, conn).ExecuteScalar();
-			}
 		}
 
 		/// <summary>
@@ -105,16 +87,7 @@ namespace Vault.Tests
 				+ "v AS (INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, '" + code + "', 'Rewards', 'A program' FROM s RETURNING segmentvalueid), "
 				+ "p AS (INSERT INTO programsegmentvalue (programurn, segmentvalueid) SELECT '" + programUrn + "', segmentvalueid FROM v) "
 				+ "SELECT segmentvalueid FROM v"));
-			if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
-			{
-				AppDomain.CurrentDomain.SetData(".appVPath", "/");
-				AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-			}
-			HttpContext context = new HttpContext(new HttpRequest("", "http://rewards.example.com/default.aspx", ""), new HttpResponse(TextWriter.Null));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(Unique("s"),
-				new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			context.Session["CurrentProgramUrn"] = programUrn;
-			HttpContext.Current = context;
+			BeAWebPage(programUrn);
 
 			Account account = MembershipFactory.CurrentFactory.CreateAccount();
 			account.ExternalAccount = Unique("A");

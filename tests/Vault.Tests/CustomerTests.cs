@@ -1,12 +1,10 @@
 using System;
-using System.Configuration;
 using System.Data.SqlClient;
-using System.IO;
 using System.Web;
-using System.Web.SessionState;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
+using static Vault.Tests.TestSupport;
 
 namespace Vault.Tests
 {
@@ -21,37 +19,6 @@ namespace Vault.Tests
 		public void Dispose()
 		{
 			HttpContext.Current = null;
-		}
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		private static object Sql(string sql)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				return new SqlCommand(sql, conn).ExecuteScalar();
-			}
-		}
-
-		/// <summary>
-		/// Sets HttpContext.Current as a web page has it, with a session naming the program.
-		/// </summary>
-		private static void BeAWebPage(string programUrn)
-		{
-			if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
-			{
-				AppDomain.CurrentDomain.SetData(".appVPath", "/");
-				AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-			}
-			HttpContext context = new HttpContext(new HttpRequest("", "http://rewards.example.com/default.aspx", ""), new HttpResponse(TextWriter.Null));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(Unique("s"),
-				new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			context.Session["CurrentProgramUrn"] = programUrn;
-			HttpContext.Current = context;
 		}
 
 		/// <summary>

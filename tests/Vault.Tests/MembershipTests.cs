@@ -1,15 +1,13 @@
 using System;
 using System.Collections;
-using System.Configuration;
 using System.Data.SqlClient;
-using System.IO;
 using System.Web;
-using System.Web.SessionState;
 using Obvifen.PRIVAVEX.DataAccess;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Security;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using Factory = Obvifen.PRIVAVEX.Vault.Core.Business.Membership.Factory;
 using SecurityFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Security.Factory;
 
@@ -23,26 +21,6 @@ namespace Vault.Tests
 	public class MembershipTests
 	{
 		private static Factory F { get { return Factory.CurrentFactory; } }
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		/// <summary>
-		/// Runs a PostgreSQL statement as a SQL batch and returns its first value.
-		/// </summary>
-		private static object Sql(string statement)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				using (SqlCommand command = new SqlCommand(statement, conn))
-				{
-					return command.ExecuteScalar();
-				}
-			}
-		}
 
 		private static int NewAccount()
 		{
@@ -714,7 +692,7 @@ namespace Vault.Tests
 			PasswordHintQuestions questions = F.CreatePasswordHintQuestions();
 			try
 			{
-				BeAWebPageOf(programUrn);
+				BeAWebPage(programUrn);
 				questions.Load();
 			}
 			finally
@@ -734,22 +712,6 @@ namespace Vault.Tests
 			Assert.Equal(100, question.MessageNumber);
 			question.Load(int.MaxValue);
 			Assert.Equal("Business.Membership.PasswordHintQuestion.Load.PasswordHintQuestionNotFound", question.MessageCode);
-		}
-
-		/// <summary>
-		/// Sets HttpContext.Current with a session holding the program, as a web page has it.
-		/// </summary>
-		private static void BeAWebPageOf(string programUrn)
-		{
-			if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
-			{
-				AppDomain.CurrentDomain.SetData(".appVPath", "/");
-				AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-			}
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://members.example.com/default.aspx", ""), new HttpResponse(TextWriter.Null));
-			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("membership",
-				new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			HttpContext.Current.Session["CurrentProgramUrn"] = programUrn;
 		}
 
 		#endregion

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using CommerceFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Factory;
 
 namespace Vault.Tests
@@ -18,25 +17,6 @@ namespace Vault.Tests
 	public class OrderTests
 	{
 		private static CommerceFactory F { get { return CommerceFactory.CurrentFactory; } }
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		private static object Sql(string sql)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				return new SqlCommand(sql, conn).ExecuteScalar();
-			}
-		}
-
-		private static int SqlInt(string sql)
-		{
-			return Convert.ToInt32(Sql(sql));
-		}
 
 		private static int MakeAccount()
 		{

@@ -1,14 +1,11 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
-using System.IO;
 using System.Web;
-using System.Web.SessionState;
 using Obvifen.PRIVAVEX.Vault.Core.Business;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Security;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using SecurityFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Security.Factory;
 using CatalogFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog.Factory;
 using MembershipFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Membership.Factory;
@@ -23,11 +20,6 @@ namespace Vault.Tests
 	public class SecurityTests
 	{
 		private static SecurityFactory F { get { return SecurityFactory.CurrentFactory; } }
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-		}
 
 		private static Process NewProcess()
 		{
@@ -92,12 +84,7 @@ namespace Vault.Tests
 		/// <summary>Counts rows with a plain query (the access history has no reader in the library).</summary>
 		private static int Count(string sql)
 		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			using (SqlCommand command = new SqlCommand(sql, conn))
-			{
-				conn.Open();
-				return Convert.ToInt32(command.ExecuteScalar());
-			}
+			return SqlInt(sql);
 		}
 
 		[Fact]
@@ -381,26 +368,12 @@ namespace Vault.Tests
 			Assert.True(LoadUser(member.UserId).HasProcess(kept.Code));
 		}
 
-		/// <summary>Plays a web page whose session holds the program, as Rewards.Load needs.</summary>
-		private static void BeAWebPage()
-		{
-			if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
-			{
-				AppDomain.CurrentDomain.SetData(".appVPath", "/");
-				AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-			}
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://staff.example.com/roles.aspx", ""), new HttpResponse(TextWriter.Null));
-			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("security",
-				new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			HttpContext.Current.Session["CurrentProgramUrn"] = Unique("urn:security:");
-		}
-
 		[Fact]
 		public void RoleSavesItsRewardsAndAccountHistoryTypes()
 		{
 			try
 			{
-				BeAWebPage();
+				BeAWebPage(Unique("urn:security:"));
 				Role role = NewRole();
 				Reward kept = CatalogFactory.CurrentFactory.CreateReward();
 				Reward dropped = CatalogFactory.CurrentFactory.CreateReward();

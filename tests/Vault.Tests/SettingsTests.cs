@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Configuration;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -12,6 +11,7 @@ using Obvifen.PRIVAVEX.Vault.Core.Business.Program;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Settings;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
+using static Vault.Tests.TestSupport;
 using AdminFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Administration.Factory;
 using SettingsFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Settings.Factory;
 
@@ -25,25 +25,6 @@ namespace Vault.Tests
 	public class SettingsTests
 	{
 		private static readonly Random random = new Random();
-
-		private static string Unique(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-		}
-
-		private static int UniqueNumber()
-		{
-			lock (random) { return random.Next(100000000, 2000000000); }
-		}
-
-		private static object Sql(string sql)
-		{
-			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
-			{
-				conn.Open();
-				return new SqlCommand(sql, conn).ExecuteScalar();
-			}
-		}
 
 		/// <summary>A setting type of the LifeStyleSettings setting with two values; returns the value ids.</summary>
 		private static int[] MakeLifeStyleType(string programUrn, string typeCode)
