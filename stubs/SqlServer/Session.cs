@@ -1,10 +1,12 @@
 // Stand-in for SQL Server: a small TDS server that hands stored procedure calls on to PostgreSQL (test/example infrastructure, not part of the library).
-// This file: one client connection: PRELOGIN, LOGIN7, RPC, SQL batch, transaction manager and attention requests.
+// This file: one client connection: PRELOGIN, LOGIN7, RPC (and sp_executesql), SQL batch, transaction manager and attention requests.
 using System.Buffers.Binary;
 using System.Data;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading.Channels;
 using Npgsql;
+using NpgsqlTypes;
 
 namespace SqlServerStandIn;
 
@@ -188,8 +190,8 @@ sealed class Session(Socket socket, string pgConnectionString)
             var ps = new List<RpcParam>();
             try
             {
-                int nameLen = r.U16();
-                name = nameLen == 0xFFFF ? $"ProcID {r.U16()}" : r.Unicode(nameLen);
+                int nameLen = r.U16(), procId = nameLen == 0xFFFF ? r.U16() : 0;
+                name = procId == 10 ? "sp_executesql" : nameLen == 0xFFFF ? $"ProcID {procId}" : r.Unicode(nameLen);
                 r.U16(); // option flags
                 while (!r.AtEnd && r.Peek() is not (0x80 or 0xFF or 0xFE))
                 {
@@ -200,8 +202,8 @@ sealed class Session(Socket socket, string pgConnectionString)
                     string? text = type.ReadAsText(r);
                     ps.Add(new RpcParam(ps.Count, pname, flags, type, text, r.Slice(start, r.Pos)));
                 }
-                if (nameLen == 0xFFFF)
-                    throw new TdsException($"The stand-in only supports stored procedure calls by name, not by {name} (use CommandType.StoredProcedure).");
+                if (nameLen == 0xFFFF && procId != 10)
+                    throw new TdsException($"The stand-in only supports stored procedure calls by name and sp_executesql, not by {name} (use CommandType.StoredProcedure).");
             }
             catch (Exception e) when (e is TdsException or IndexOutOfRangeException or ArgumentException)
             {
@@ -211,7 +213,8 @@ sealed class Session(Socket socket, string pgConnectionString)
             }
             bool more = !r.AtEnd;
             if (more) r.U8(); // batch separator
-            await ExecuteRpcAsync(name, ps, w, more ? DoneMore : 0);
+            if (Functions.MapName(name).Name == "sp_executesql") await ExecuteSqlAsync(ps, w, more ? DoneMore : 0);
+            else await ExecuteRpcAsync(name, ps, w, more ? DoneMore : 0);
         }
     }
 
@@ -333,20 +336,7 @@ sealed class Session(Socket socket, string pgConnectionString)
             if (string.IsNullOrWhiteSpace(sql)) { w.Done(Done, 0, 0, 0); return; }
             if (inTx) await RunAsync("SAVEPOINT tds_rpc");
             await using var cmd = new NpgsqlCommand(sql, pg);
-            running = cmd;
-            int affected;
-            try
-            {
-                await using var reader = await cmd.ExecuteReaderAsync();
-                do
-                {
-                    if (reader.FieldCount == 0) continue;
-                    long rows = await WriteResultSetAsync(reader, w);
-                    w.Done(Done, DoneMore | DoneCount, CmdSelect, rows);
-                } while (await reader.NextResultAsync());
-                affected = reader.RecordsAffected;
-            }
-            finally { running = null; }
+            int affected = await RunSqlAsync(cmd, w, Done);
             if (inTx) await RunAsync("RELEASE SAVEPOINT tds_rpc");
             w.Done(Done, affected >= 0 ? DoneCount : 0, 0, Math.Max(affected, 0));
         }
@@ -357,6 +347,79 @@ sealed class Session(Socket socket, string pgConnectionString)
             Error(w, e is PostgresException pe ? pe.MessageText : e.Message, "");
             w.Done(Done, DoneError, 0, 0);
         }
+    }
+
+    /// <summary>sp_executesql (a text command with parameters): the statement, the parameter declarations, then the
+    /// parameters by name. Each declared @name outside quotes becomes $n, cast to the type the client sent.</summary>
+    async Task ExecuteSqlAsync(List<RpcParam> ps, TdsWriter w, int more)
+    {
+        int mark = w.Length;
+        try
+        {
+            if (inTx) await RunAsync("SAVEPOINT tds_rpc");
+            await using var cmd = new NpgsqlCommand { Connection = pg };
+            var declared = Regex.Matches(ps.ElementAtOrDefault(1)?.Text ?? "", @"@\w+").Select(m => m.Value.ToLowerInvariant()).ToHashSet();
+            var args = new Dictionary<string, string>();
+            cmd.CommandText = Regex.Replace(ps.ElementAtOrDefault(0)?.Text ?? "", @"'[^']*'|""[^""]*""|@@?\w+", m =>
+            {
+                string key = m.Value.ToLowerInvariant();
+                if (!declared.Contains(key)) return m.Value;
+                if (!args.TryGetValue(key, out var arg))
+                {
+                    var p = ps.Skip(2).FirstOrDefault(q => q.Name.ToLowerInvariant() == key)
+                        ?? throw new TdsException($"The parameterized query expects the parameter '{m.Value}', which was not supplied.");
+                    cmd.Parameters.Add(new NpgsqlParameter { NpgsqlDbType = NpgsqlDbType.Unknown, Value = (object?)p.Text ?? DBNull.Value });
+                    args[key] = arg = $"${cmd.Parameters.Count}{PgCast(p.Type)}";
+                }
+                return arg;
+            });
+            int affected = await RunSqlAsync(cmd, w, DoneInProc);
+            if (inTx) await RunAsync("RELEASE SAVEPOINT tds_rpc");
+            if (affected >= 0) w.Done(DoneInProc, DoneMore | DoneCount, CmdUpdate, affected);
+            w.U8(0x79); w.I32(0); // RETURNSTATUS 0
+            w.Done(DoneProc, more, CmdExecute, 0);
+        }
+        catch (Exception e)
+        {
+            w.Truncate(mark);
+            await UndoAsync();
+            Error(w, e is PostgresException pe ? pe.MessageText : e.Message, "");
+            w.Done(DoneProc, DoneError | more, CmdExecute, 0);
+        }
+    }
+
+    /// <summary>The cast that gives a parameter's text the type the client sent (none for strings: typed from context, like a quoted literal).</summary>
+    static string PgCast(TdsType t) => t.Id switch
+    {
+        TdsType.IntN => t.Length == 8 ? "::bigint" : "::integer",
+        TdsType.BitN => "::boolean",
+        TdsType.FltN => t.Length == 4 ? "::real" : "::double precision",
+        TdsType.DecimalN or TdsType.NumericN or TdsType.MoneyN => "::numeric",
+        TdsType.DateTimN or TdsType.DateTime2N => "::timestamp",
+        TdsType.DateN => "::date",
+        TdsType.TimeN => "::time",
+        TdsType.DateTimeOffsetN => "::timestamptz",
+        TdsType.Guid => "::uuid",
+        TdsType.BigVarBinary or TdsType.BigBinary => "::bytea",
+        _ => "",
+    };
+
+    /// <summary>Runs SQL text, writing each result set followed by <paramref name="doneToken"/>; returns the rows changed (-1: no statement changes rows).</summary>
+    async Task<int> RunSqlAsync(NpgsqlCommand cmd, TdsWriter w, byte doneToken)
+    {
+        running = cmd;
+        try
+        {
+            await using var reader = await cmd.ExecuteReaderAsync();
+            do
+            {
+                if (reader.FieldCount == 0) continue;
+                long rows = await WriteResultSetAsync(reader, w);
+                w.Done(doneToken, DoneMore | DoneCount, CmdSelect, rows);
+            } while (await reader.NextResultAsync());
+            return reader.RecordsAffected;
+        }
+        finally { running = null; }
     }
 
     // ---- transaction manager ----

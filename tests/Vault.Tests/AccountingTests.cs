@@ -175,7 +175,7 @@ namespace Vault.Tests
 			airFee.Save();
 			int awardId = UniqueNumber(), airAwardId = UniqueNumber();
 			new RewardFeeAssociation { AwardId = awardId, FeeId = rewardFee.FeeID }.Save();
-			Sql("INSERT INTO airawardfee (airawardid, feeid) VALUES (" + airAwardId + ", " + airFee.FeeID + ")");
+			Sql("INSERT INTO airawardfee (airawardid, feeid) VALUES (@p0, @p1)", airAwardId, airFee.FeeID);
 
 			Fees byReward = F.CreateFees();
 			byReward.Filter.Add(Fees.FilterOptions.RewardId, awardId);
@@ -332,7 +332,7 @@ namespace Vault.Tests
 			second.Date = new DateTime(2023, 7, 10);
 			second.Save();
 			Sql("INSERT INTO airitinerarygeneralledgerentry (airitineraryid, generalledgerentryid) VALUES ("
-				+ itineraryId + ", " + second.GeneralLedgerEntryID + ")");
+				+ "@p0, @p1)", itineraryId, second.GeneralLedgerEntryID);
 
 			GeneralLedger all = F.CreateGeneralLedger();
 			all.Load();

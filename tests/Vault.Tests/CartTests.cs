@@ -27,37 +27,37 @@ namespace Vault.Tests
 			Reward reward = CatalogFactory.CurrentFactory.CreateReward();
 			reward.Name = Unique("Reward ");
 			reward.Points = points;
-			reward.RewardTypeId = SqlInt("INSERT INTO awardtype (awardtypename, code) VALUES ('Merchandise', '" + Unique("T") + "') RETURNING awardtypeid");
+			reward.RewardTypeId = SqlInt("INSERT INTO awardtype (awardtypename, code) VALUES ('Merchandise', @p0) RETURNING awardtypeid", Unique("T"));
 			if (set != null)
 			{
 				set(reward);
 			}
 			reward.Save();
 			Assert.Equal(0, reward.MessageNumber);
-			Sql("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (" + reward.RewardId + ", 'Stock', '"
-				+ Unique("P") + "', '" + onHand + "') RETURNING 1");
+			Sql("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (@p0, 'Stock', "
+				+ "@p1, @p2) RETURNING 1", reward.RewardId, Unique("P"), onHand);
 			return reward;
 		}
 
 		/// <summary>A fee of the type on the reward, in primary points or by credit card.</summary>
 		private static void Fee(Reward reward, string feeTypeCode, decimal amount, bool creditCard)
 		{
-			int feeId = SqlInt("INSERT INTO fee (amount, feetypeid, code, name, paymentmethodtypecode, pointtypecode) SELECT " + amount
-				+ ", feetypeid, '" + Unique("F") + "', 'Fee', '" + (creditCard ? "CREDIT', NULL" : "POINTS', 'Primary'")
-				+ " FROM feetype WHERE code = '" + feeTypeCode + "' RETURNING feeid");
-			Sql("INSERT INTO awardfeeassociation (awardid, feeid) VALUES (" + reward.RewardId + ", " + feeId + ") RETURNING 1");
+			int feeId = SqlInt("INSERT INTO fee (amount, feetypeid, code, name, paymentmethodtypecode, pointtypecode) SELECT @p0"
+				+ ", feetypeid, @p1, 'Fee', @p2, @p3"
+				+ " FROM feetype WHERE code = @p4 RETURNING feeid", amount, Unique("F"), creditCard ? "CREDIT" : "POINTS", creditCard ? null : "Primary", feeTypeCode);
+			Sql("INSERT INTO awardfeeassociation (awardid, feeid) VALUES (@p0, @p1) RETURNING 1", reward.RewardId, feeId);
 		}
 
 		/// <summary>A custom attribute of the reward with the given properties; returns its id.</summary>
 		private static int CustomAttribute(Reward reward, params string[] properties)
 		{
 			int typeId = SqlInt("INSERT INTO awardattributetype (code, name, seqno) VALUES ('Amount', 'Amount', 1) RETURNING attributetypeid");
-			int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", 'Amount', 'AMT') RETURNING customattributeid");
-			Sql("INSERT INTO awardcustomattribute (awardid, customattributeid) VALUES (" + reward.RewardId + ", " + id + ") RETURNING 1");
+			int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (@p0, 'Amount', 'AMT') RETURNING customattributeid", typeId);
+			Sql("INSERT INTO awardcustomattribute (awardid, customattributeid) VALUES (@p0, @p1) RETURNING 1", reward.RewardId, id);
 			for (int i = 0; i < properties.Length; i += 2)
 			{
-				Sql("INSERT INTO customattributeproperty (customattributeid, name, value) VALUES (" + id + ", '" + properties[i] + "', '"
-					+ properties[i + 1] + "') RETURNING 1");
+				Sql("INSERT INTO customattributeproperty (customattributeid, name, value) VALUES (@p0, @p1, "
+					+ "@p2) RETURNING 1", id, properties[i], properties[i + 1]);
 			}
 			return id;
 		}
@@ -70,16 +70,16 @@ namespace Vault.Tests
 		private static Account NewAccount(string enrollmentStatus, decimal points, params Reward[] offered)
 		{
 			int accountId = CurrencyEngineTests.NewAccount().AccountId;
-			Sql("UPDATE account SET enrollmentstatuscode = '" + enrollmentStatus + "' WHERE accountid = " + accountId + " RETURNING 1");
-			int valueId = SqlInt("WITH s AS (INSERT INTO segment (code, name, descr) VALUES ('" + Unique("S") + "', 'Tier', 'Tier') RETURNING segmentid) "
-				+ "INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, '" + Unique("V") + "', 'Gold', 'Gold' FROM s RETURNING segmentvalueid");
-			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + valueId + ") RETURNING 1");
+			Sql("UPDATE account SET enrollmentstatuscode = @p0 WHERE accountid = @p1 RETURNING 1", enrollmentStatus, accountId);
+			int valueId = SqlInt("WITH s AS (INSERT INTO segment (code, name, descr) VALUES (@p0, 'Tier', 'Tier') RETURNING segmentid) "
+				+ "INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, @p1, 'Gold', 'Gold' FROM s RETURNING segmentvalueid", Unique("S"), Unique("V"));
+			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (@p0, @p1) RETURNING 1", accountId, valueId);
 			foreach (Reward reward in offered)
 			{
-				Sql("INSERT INTO awardsegmentvalue (awardid, segmentvalueid) VALUES (" + reward.RewardId + ", " + valueId + ") RETURNING 1");
+				Sql("INSERT INTO awardsegmentvalue (awardid, segmentvalueid) VALUES (@p0, @p1) RETURNING 1", reward.RewardId, valueId);
 			}
 			Sql("INSERT INTO adjustment (adjustmentdt, effectivedt, points, accountid, sourcecode, pointtypeid) SELECT now(), now(), "
-				+ points + ", " + accountId + ", 'W', pointtypeid FROM pointtype WHERE code = 'Primary' RETURNING 1");
+				+ "@p0, @p1, 'W', pointtypeid FROM pointtype WHERE code = 'Primary' RETURNING 1", points, accountId);
 			Account account = MembershipFactory.CurrentFactory.CreateAccount();
 			account.Load(accountId);
 			return account;

@@ -67,11 +67,11 @@ namespace Vault.Tests
 		/// <summary>A reward segment value (of a new segment) in the program; returns its id.</summary>
 		private int NewSegmentValue(string code)
 		{
-			int segmentId = SqlInt("INSERT INTO segment (code, name, descr, isrewardsegment) VALUES ('" + Unique("S")
-				+ "', 'Rewards', 'Reward segment', true) RETURNING segmentid");
-			int id = SqlInt("INSERT INTO segmentvalue (segmentid, code, name, descr) VALUES (" + segmentId + ", '" + code
-				+ "', 'Value', 'Value') RETURNING segmentvalueid");
-			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid) VALUES ('" + programUrn + "', " + id + ") RETURNING 1");
+			int segmentId = SqlInt("INSERT INTO segment (code, name, descr, isrewardsegment) VALUES (@p0"
+				+ ", 'Rewards', 'Reward segment', true) RETURNING segmentid", Unique("S"));
+			int id = SqlInt("INSERT INTO segmentvalue (segmentid, code, name, descr) VALUES (@p0, @p1"
+				+ ", 'Value', 'Value') RETURNING segmentvalueid", segmentId, code);
+			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid) VALUES (@p0, @p1) RETURNING 1", programUrn, id);
 			return id;
 		}
 
@@ -86,8 +86,8 @@ namespace Vault.Tests
 
 		private static int Inventory(Reward reward, string productCode, string status)
 		{
-			return SqlInt("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (" + reward.RewardId
-				+ ", 'Stock', '" + productCode + "', '" + status + "') RETURNING awardinventoryid");
+			return SqlInt("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (@p0"
+				+ ", 'Stock', @p1, @p2) RETURNING awardinventoryid", reward.RewardId, productCode, status);
 		}
 
 		private static Rewards Load(Action<Rewards> set)
@@ -191,7 +191,7 @@ namespace Vault.Tests
 		{
 			int accountId = UniqueNumber();
 			int segmentValueId = NewSegmentValue(Unique("SV"));
-			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + segmentValueId + ") RETURNING 1");
+			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (@p0, @p1) RETURNING 1", accountId, segmentValueId);
 			RewardCategory category = NewCategory();
 			string word = Unique("w");
 			Reward bike = NewReward("Red bike " + word, 900, r => r.CustomerWebDisplayFlag = true);
@@ -223,10 +223,10 @@ namespace Vault.Tests
 			Assert.Equal(category.Code, ((RewardCategory)CatalogFactory.CurrentFactory.CreateRewards().GetCategoryList(accountId)[0]).Code);
 
 			string user = Unique("u");
-			int userId = SqlInt("INSERT INTO vaultuser (logonuser, lastname, firstname, password) VALUES ('" + user + "', 'L', 'F', 'p') RETURNING userid");
-			int roleId = SqlInt("INSERT INTO role (name, code, descr) VALUES ('Desks', '" + Unique("R") + "', 'd') RETURNING roleid");
-			Sql("INSERT INTO userrole (userid, roleid) VALUES (" + userId + ", " + roleId + ") RETURNING 1");
-			Sql("INSERT INTO awardroleassociation (awardid, roleid) VALUES (" + desk.RewardId + ", " + roleId + ") RETURNING 1");
+			int userId = SqlInt("INSERT INTO vaultuser (logonuser, lastname, firstname, password) VALUES (@p0, 'L', 'F', 'p') RETURNING userid", user);
+			int roleId = SqlInt("INSERT INTO role (name, code, descr) VALUES ('Desks', @p0, 'd') RETURNING roleid", Unique("R"));
+			Sql("INSERT INTO userrole (userid, roleid) VALUES (@p0, @p1) RETURNING 1", userId, roleId);
+			Sql("INSERT INTO awardroleassociation (awardid, roleid) VALUES (@p0, @p1) RETURNING 1", desk.RewardId, roleId);
 			Assert.Equal("Desk " + word, Names(Load(r => { byAccount(r); r.UserNameFilter = user; })));
 			Assert.Equal("Desk " + word, Names(Load(r => { r.SegmentValueIdFilter = segmentValueId; r.UserNameFilter = user; })));
 		}
@@ -285,13 +285,13 @@ namespace Vault.Tests
 			feeLink.Save();
 			Inventory(saved, Unique("P"), "ONHAND");
 			int typeId = SqlInt("INSERT INTO awardattributetype (code, name, seqno) VALUES ('Size', 'Size', 1) RETURNING attributetypeid");
-			int attributeId = SqlInt("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (" + typeId + ", 'Large', 'L') RETURNING attributeid");
+			int attributeId = SqlInt("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (@p0, 'Large', 'L') RETURNING attributeid", typeId);
 			RewardAttributeAssociation attributeLink = CatalogFactory.CurrentFactory.CreateRewardAttributeAssociation();
 			attributeLink.RewardId = saved.RewardId;
 			attributeLink.AttributeId = attributeId;
 			attributeLink.Save();
-			int customId = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", 'Engraving', 'ENG') RETURNING customattributeid");
-			Sql("INSERT INTO awardcustomattribute (awardid, customattributeid) VALUES (" + saved.RewardId + ", " + customId + ") RETURNING 1");
+			int customId = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (@p0, 'Engraving', 'ENG') RETURNING customattributeid", typeId);
+			Sql("INSERT INTO awardcustomattribute (awardid, customattributeid) VALUES (@p0, @p1) RETURNING 1", saved.RewardId, customId);
 
 			Reward reward = CatalogFactory.CurrentFactory.CreateReward();
 			reward.Load(saved.RewardId);
@@ -436,7 +436,7 @@ namespace Vault.Tests
 
 			int accountId = UniqueNumber();
 			int segmentValueId = NewSegmentValue(Unique("SV"));
-			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + segmentValueId + ") RETURNING 1");
+			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (@p0, @p1) RETURNING 1", accountId, segmentValueId);
 			Offer(NewReward("Flight", 9000, r => r.RewardTypeId = type.RewardTypeId), segmentValueId);
 			RewardTypes types = CatalogFactory.CurrentFactory.CreateRewardTypes(accountId, true);
 			Assert.Single(types);
@@ -449,12 +449,12 @@ namespace Vault.Tests
 		public void AttributesLoadByRewardAndTypeAndCompareTheirSelections()
 		{
 			Reward reward = NewReward("Shirt", 50);
-			int typeId = SqlInt("INSERT INTO awardattributetype (code, name, seqno) VALUES ('" + Unique("A") + "', 'Colour', 2) RETURNING attributetypeid");
+			int typeId = SqlInt("INSERT INTO awardattributetype (code, name, seqno) VALUES (@p0, 'Colour', 2) RETURNING attributetypeid", Unique("A"));
 			int[] ids = new int[3];
 			string[] codes = { "RED", "BLUE", "GREEN" };
 			for (int i = 0; i < 3; i++)
 			{
-				ids[i] = SqlInt("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (" + typeId + ", '" + codes[i] + "', '" + codes[i] + "') RETURNING attributeid");
+				ids[i] = SqlInt("INSERT INTO awardattribute (attributetypeid, name, code) VALUES (@p0, @p1, @p1) RETURNING attributeid", typeId, codes[i]);
 			}
 			for (int i = 0; i < 2; i++)
 			{
@@ -511,11 +511,11 @@ namespace Vault.Tests
 			int typeId = SqlInt("INSERT INTO awardattributetype (code, name) VALUES ('CUSTOMIZATION', 'Customization') RETURNING attributetypeid");
 			Func<string, int, string, int> custom = (name, seq, properties) =>
 			{
-				int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (" + typeId + ", '" + name + "', '" + name + "') RETURNING customattributeid");
-				Sql("INSERT INTO awardcustomattribute (awardid, customattributeid, seqno) VALUES (" + reward.RewardId + ", " + id + ", " + seq + ") RETURNING 1");
+				int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (@p0, @p1, @p1) RETURNING customattributeid", typeId, name);
+				Sql("INSERT INTO awardcustomattribute (awardid, customattributeid, seqno) VALUES (@p0, @p1, @p2) RETURNING 1", reward.RewardId, id, seq);
 				foreach (string pair in properties.Split(';'))
 				{
-					Sql("INSERT INTO customattributeproperty (customattributeid, name, value) VALUES (" + id + ", '" + pair.Split('=')[0] + "', '" + pair.Split('=')[1] + "') RETURNING 1");
+					Sql("INSERT INTO customattributeproperty (customattributeid, name, value) VALUES (@p0, @p1, @p2) RETURNING 1", id, pair.Split('=')[0], pair.Split('=')[1]);
 				}
 				return id;
 			};
@@ -564,7 +564,7 @@ namespace Vault.Tests
 
 			int accountId = UniqueNumber();
 			int segmentValueId = NewSegmentValue(Unique("SV"));
-			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + segmentValueId + ") RETURNING 1");
+			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (@p0, @p1) RETURNING 1", accountId, segmentValueId);
 			Offer(NewReward("Web only", 2990, r => r.CustomerWebDisplayFlag = true), segmentValueId);
 			int rangeId = SqlInt("INSERT INTO awardpointrange (minpoints, maxpoints, displaytext) VALUES (2900, 3000, '2900 - 3000') RETURNING pointrangeid");
 			RewardPointRanges ranges = CatalogFactory.CurrentFactory.CreateRewardPointRanges();

@@ -45,8 +45,8 @@ namespace Vault.Tests
 			role.Processes.Add(process);
 			role.Save();
 			role.SaveProcesses();
-			Sql("INSERT INTO roleaccounthistorytype (roleid, accounthistorytypeid, adjustmentselectfl) SELECT " + role.RoleId
-				+ ", accounthistorytypeid, true FROM accounthistorytype WHERE code = 'Adjustment'");
+			Sql("INSERT INTO roleaccounthistorytype (roleid, accounthistorytypeid, adjustmentselectfl) SELECT @p0"
+				+ ", accounthistorytypeid, true FROM accounthistorytype WHERE code = 'Adjustment'", role.RoleId);
 			User user = SecurityFactory.CurrentFactory.CreateUser();
 			user.LogonUser = Unique("staff");
 			user.FirstName = "Pat";
@@ -83,10 +83,10 @@ namespace Vault.Tests
 		{
 			string code = Unique("P");
 			string programUrn = "urn:program:" + code;
-			int valueId = Convert.ToInt32(Sql("WITH s AS (INSERT INTO segment (code, name, descr) VALUES ('" + code + "', 'Programs', 'Programs') RETURNING segmentid), "
-				+ "v AS (INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, '" + code + "', 'Rewards', 'A program' FROM s RETURNING segmentvalueid), "
-				+ "p AS (INSERT INTO programsegmentvalue (programurn, segmentvalueid) SELECT '" + programUrn + "', segmentvalueid FROM v) "
-				+ "SELECT segmentvalueid FROM v"));
+			int valueId = Convert.ToInt32(Sql("WITH s AS (INSERT INTO segment (code, name, descr) VALUES (@p0, 'Programs', 'Programs') RETURNING segmentid), "
+				+ "v AS (INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, @p0, 'Rewards', 'A program' FROM s RETURNING segmentvalueid), "
+				+ "p AS (INSERT INTO programsegmentvalue (programurn, segmentvalueid) SELECT @p1, segmentvalueid FROM v) "
+				+ "SELECT segmentvalueid FROM v", code, programUrn));
 			BeAWebPage(programUrn);
 
 			Account account = MembershipFactory.CurrentFactory.CreateAccount();
@@ -429,7 +429,7 @@ namespace Vault.Tests
 			manager.TransferPoints(from.AccountId, to.AccountId, 0m, "W", staff, 0);
 			Assert.EndsWith("TransferPoints.PointsToTransferNotSpecified", manager.MessageCode);
 
-			Sql("UPDATE account SET enrollmentstatuscode = 'X' WHERE accountid = " + to.AccountId);
+			Sql("UPDATE account SET enrollmentstatuscode = 'X' WHERE accountid = @p0", to.AccountId);
 			manager.TransferPoints(from.AccountId, to.AccountId, 100m, "W", staff, 0);
 			Assert.EndsWith("TransferPoints.AccountNotEnrolled", manager.MessageCode);
 			Assert.Equal(to.ExternalAccount, manager.MessageParams["#m#ExternalAccount#m#"]);
@@ -457,7 +457,7 @@ namespace Vault.Tests
 			reloaded.Load();
 			Assert.Equal("C", reloaded.EnrollmentStatusCode);
 			Assert.Equal(2L, Sql("SELECT count(*) FROM accounthistory h JOIN accounthistorytype t ON t.accounthistorytypeid = h.accounthistorytypeid "
-				+ "WHERE t.code = 'AcctConsolidation' AND h.accountid IN (" + origin.AccountId + ", " + into.AccountId + ")"));
+				+ "WHERE t.code = 'AcctConsolidation' AND h.accountid IN (@p0, @p1)", origin.AccountId, into.AccountId));
 
 			manager.Consolidate(origin.AccountId, into.AccountId, "W", staff, origin.PrimaryCustomerId);
 			Assert.EndsWith("Consolidate.AccountNotEnrolled", manager.MessageCode);

@@ -28,11 +28,11 @@ namespace Vault.Tests
 		{
 			string code = Unique("P");
 			programUrn = "urn:program:" + code;
-			int valueId = Convert.ToInt32(Sql("WITH s AS (INSERT INTO segment (code, name, descr) VALUES ('" + code + "', 'Programs', 'Programs') RETURNING segmentid), "
-				+ "v AS (INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, '" + code + "', 'Rewards " + code + "', 'A program' FROM s RETURNING segmentvalueid), "
-				+ "p AS (INSERT INTO programsegmentvalue (programurn, segmentvalueid) SELECT '" + programUrn + "', segmentvalueid FROM v), "
-				+ "q AS (INSERT INTO program (programurn, name, clientid, clienturn, clientname) VALUES ('" + programUrn + "', 'Rewards " + code + "', 7, 'urn:client:" + code + "', 'Client " + code + "')) "
-				+ "SELECT segmentvalueid FROM v"));
+			int valueId = Convert.ToInt32(Sql("WITH s AS (INSERT INTO segment (code, name, descr) VALUES (@p0, 'Programs', 'Programs') RETURNING segmentid), "
+				+ "v AS (INSERT INTO segmentvalue (segmentid, code, name, descr) SELECT segmentid, @p0, @p1, 'A program' FROM s RETURNING segmentvalueid), "
+				+ "p AS (INSERT INTO programsegmentvalue (programurn, segmentvalueid) SELECT @p2, segmentvalueid FROM v), "
+				+ "q AS (INSERT INTO program (programurn, name, clientid, clienturn, clientname) VALUES (@p2, @p1, 7, @p3, @p4)) "
+				+ "SELECT segmentvalueid FROM v", code, "Rewards " + code, programUrn, "urn:client:" + code, "Client " + code));
 			BeAWebPage(programUrn);
 			return valueId;
 		}
@@ -202,7 +202,7 @@ namespace Vault.Tests
 
 			user.InactivateAuthorizedUser();
 			Assert.Equal(0, user.MessageNumber);
-			Assert.Equal(false, Sql("SELECT isactivatedfl FROM customer WHERE customerid = " + user.CustomerId));
+			Assert.Equal(false, Sql("SELECT isactivatedfl FROM customer WHERE customerid = @p0", user.CustomerId));
 			visitor.Login(userName, Password, "W");
 			Assert.Equal(100, visitor.MessageNumber);
 		}
@@ -227,7 +227,7 @@ namespace Vault.Tests
 			visitor.Login(saved.UserName, Password, "W");
 			Assert.Equal(4002, visitor.MessageNumber);
 			Assert.Equal("Your account is currently Inactive.", visitor.MessageText);
-			Assert.Equal(2L, Sql("SELECT count(*) FROM enrollmenthistory WHERE accountid = " + account.AccountId));
+			Assert.Equal(2L, Sql("SELECT count(*) FROM enrollmenthistory WHERE accountid = @p0", account.AccountId));
 		}
 
 		#endregion
@@ -362,7 +362,7 @@ namespace Vault.Tests
 			Assert.Equal(0, customer.MessageNumber);
 			customer.Load(customer.CustomerId);
 			Assert.Equal("Chicago", customer.Address.City);
-			Assert.Equal(1L, Sql("SELECT count(*) FROM accounthistory h JOIN accounthistorytype t USING (accounthistorytypeid) WHERE t.code = 'CustInfoChange' AND h.customerid = " + customer.CustomerId));
+			Assert.Equal(1L, Sql("SELECT count(*) FROM accounthistory h JOIN accounthistorytype t USING (accounthistorytypeid) WHERE t.code = 'CustInfoChange' AND h.customerid = @p0", customer.CustomerId));
 
 			customer.Addresses.Clear();
 			Assert.True(customer.UpdateChangedAddresses());
@@ -376,7 +376,7 @@ namespace Vault.Tests
 			Account account = NewAccount(NewProgram(out string urn));
 			Customer customer = account.CurrentCustomer;
 			string code = Unique("G");
-			Sql("INSERT INTO giftcode (giftcode, accountid, status, tierid, promosegmentvalueid) VALUES ('" + code + "', " + account.AccountId + ", 'Available', 1, 1)");
+			Sql("INSERT INTO giftcode (giftcode, accountid, status, tierid, promosegmentvalueid) VALUES (@p0, @p1, 'Available', 1, 1)", code, account.AccountId);
 			Assert.False(customer.UpdateChangedGiftCodes());
 
 			GiftCode redeemed = Factory.CurrentFactory.CreateGiftCode();
@@ -384,7 +384,7 @@ namespace Vault.Tests
 			redeemed.Status = GiftCode.GiftStatus.Redeemed;
 			customer.GiftCodes.Add(redeemed);
 			Assert.True(customer.UpdateChangedGiftCodes());
-			Assert.Equal("Redeemed", Sql("SELECT status FROM giftcode WHERE giftcode = '" + code + "'"));
+			Assert.Equal("Redeemed", Sql("SELECT status FROM giftcode WHERE giftcode = @p0", code));
 		}
 
 		[Fact]
@@ -520,9 +520,9 @@ namespace Vault.Tests
 		private static void FillAccount(Account account, int programValueId)
 		{
 			Sql("WITH p AS (INSERT INTO clientproduct (productnumber, subclientnumber, productname) VALUES ('001', 'S1', 'Card') RETURNING clientproductid), "
-				+ "b AS (INSERT INTO loyaltyhq.pointbankaccount (accountnumber, customerid, clientproductid) SELECT '" + Unique("B") + "', " + account.PrimaryCustomerId + ", clientproductid FROM p), "
-				+ "v AS (INSERT INTO redemptionvehicle (typecode, displayname, programsegmentvalueid, productsegmentvalueid) VALUES ('LoyaltyHQ', 'Rewards site', " + programValueId + ", " + programValueId + ")) "
-				+ "INSERT INTO loyaltyhq.annualbalancebonus (accountid, customattributeid, annualbalancebonus, anniversaryyear) VALUES (" + account.AccountId + ", 1, 10, 2024)");
+				+ "b AS (INSERT INTO loyaltyhq.pointbankaccount (accountnumber, customerid, clientproductid) SELECT @p0, @p1, clientproductid FROM p), "
+				+ "v AS (INSERT INTO redemptionvehicle (typecode, displayname, programsegmentvalueid, productsegmentvalueid) VALUES ('LoyaltyHQ', 'Rewards site', @p2, @p2)) "
+				+ "INSERT INTO loyaltyhq.annualbalancebonus (accountid, customattributeid, annualbalancebonus, anniversaryyear) VALUES (@p3, 1, 10, 2024)", Unique("B"), account.PrimaryCustomerId, programValueId, account.AccountId);
 		}
 
 		private class LockingAccount : Account
@@ -544,7 +544,7 @@ namespace Vault.Tests
 			Account account = NewAccount(programValueId);
 			FillAccount(account, programValueId);
 			Sql("INSERT INTO adjustment (adjustmentdt, effectivedt, points, accountid, sourcecode, pointtypeid) SELECT now(), now(), 250, "
-				+ account.AccountId + ", 'W', pointtypeid FROM pointtype WHERE code = 'Primary'");
+				+ "@p0, 'W', pointtypeid FROM pointtype WHERE code = 'Primary'", account.AccountId);
 
 			Account byId = Factory.CurrentFactory.CreateAccount();
 			byId.Load(account.AccountId);
@@ -618,7 +618,7 @@ namespace Vault.Tests
 			Assert.True(loaded.AcceptTermsConditionsFl);
 			Assert.NotEqual(DateTime.MinValue, loaded.ActiveDate);
 			Assert.Equal(3L, Sql("SELECT count(*) FROM accounthistory h JOIN accounthistorytype t USING (accounthistorytypeid) WHERE h.accountid = "
-				+ account.AccountId + " AND t.code IN ('AccountLocked', 'AccountUnLocked', 'RequestActivateFromWeb')"));
+				+ "@p0 AND t.code IN ('AccountLocked', 'AccountUnLocked', 'RequestActivateFromWeb')", account.AccountId));
 		}
 
 		[Fact]

@@ -24,14 +24,14 @@ namespace Vault.Tests
 
 		private static int NewAccount()
 		{
-			return Convert.ToInt32(Sql("INSERT INTO account (externalaccount, enrollmentstatuscode, createdt) VALUES ('"
-				+ Unique("A") + "', 'E', now()) RETURNING accountid"));
+			return Convert.ToInt32(Sql("INSERT INTO account (externalaccount, enrollmentstatuscode, createdt) VALUES ("
+				+ "@p0, 'E', now()) RETURNING accountid", Unique("A")));
 		}
 
 		private static int NewCustomer(int accountId)
 		{
-			int customerId = Convert.ToInt32(Sql("INSERT INTO customer (accountid, firstname) VALUES (" + accountId + ", 'Pat') RETURNING customerid"));
-			Sql("UPDATE account SET primarycustomerid = coalesce(primarycustomerid, " + customerId + ") WHERE accountid = " + accountId);
+			int customerId = Convert.ToInt32(Sql("INSERT INTO customer (accountid, firstname) VALUES (@p0, 'Pat') RETURNING customerid", accountId));
+			Sql("UPDATE account SET primarycustomerid = coalesce(primarycustomerid, @p0) WHERE accountid = @p1", customerId, accountId);
 			return customerId;
 		}
 
@@ -210,7 +210,7 @@ namespace Vault.Tests
 			Segment segment = NewSegment(false);
 			SegmentValue first = NewSegmentValue(segment);
 			SegmentValue second = NewSegmentValue(segment);
-			Sql("UPDATE segmentvalue SET iscontactcentervisiblefl = false WHERE segmentvalueid = " + second.SegmentValueId);
+			Sql("UPDATE segmentvalue SET iscontactcentervisiblefl = false WHERE segmentvalueid = @p0", second.SegmentValueId);
 
 			SegmentValues all = LoadSegmentValues();
 			Assert.True(all.Loaded);
@@ -242,9 +242,9 @@ namespace Vault.Tests
 			SegmentValue accountValue = NewSegmentValue(accountSegment);
 			SegmentValue rewardValue = NewSegmentValue(rewardSegment);
 			string programUrn = Unique("urn:program:");
-			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + accountValue.SegmentValueId
-				+ "), (" + accountId + ", " + rewardValue.SegmentValueId + ")");
-			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid) VALUES ('" + programUrn + "', " + accountValue.SegmentValueId + ")");
+			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (@p0, @p1"
+				+ "), (@p0, @p2)", accountId, accountValue.SegmentValueId, rewardValue.SegmentValueId);
+			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid) VALUES (@p0, @p1)", programUrn, accountValue.SegmentValueId);
 
 			SegmentValues inProgram = LoadSegmentValues(SegmentValues.FilterOptions.AccountId, accountId,
 				SegmentValues.FilterOptions.ProgramUrn, programUrn);
@@ -276,9 +276,9 @@ namespace Vault.Tests
 			SegmentValue value = NewSegmentValue(segment);
 			int rewardId = new Random().Next(1000000, int.MaxValue);
 			string programUrn = Unique("urn:program:");
-			Sql("UPDATE segmentvalue SET isdefaultsegmentvalue = true WHERE segmentvalueid = " + value.SegmentValueId);
-			Sql("INSERT INTO surveysegmentvalue (surveyid, segmentvalueid) VALUES (" + rewardId + ", " + value.SegmentValueId + ")");
-			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid, anonymousfl) VALUES ('" + programUrn + "', " + value.SegmentValueId + ", true)");
+			Sql("UPDATE segmentvalue SET isdefaultsegmentvalue = true WHERE segmentvalueid = @p0", value.SegmentValueId);
+			Sql("INSERT INTO surveysegmentvalue (surveyid, segmentvalueid) VALUES (@p0, @p1)", rewardId, value.SegmentValueId);
+			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid, anonymousfl) VALUES (@p0, @p1, true)", programUrn, value.SegmentValueId);
 			value.RewardAssociation.RewardId = rewardId;
 			value.RewardAssociation.SegmentValueId = value.SegmentValueId;
 			value.RewardAssociation.Save();
@@ -376,7 +376,7 @@ namespace Vault.Tests
 			// A type that does not exist fails the insert, and nothing is stored.
 			AccountHistory unknownType = F.CreateAccountHistory("tester", false, "Unknown type", 0, accountId, Unique("NoSuch"));
 			Assert.Throws<VaultException>(() => unknownType.Save());
-			Assert.Equal(0L, Convert.ToInt64(Sql("SELECT count(*) FROM accounthistory WHERE accountid = " + accountId)));
+			Assert.Equal(0L, Convert.ToInt64(Sql("SELECT count(*) FROM accounthistory WHERE accountid = @p0", accountId)));
 		}
 
 		[Fact]
@@ -387,7 +387,7 @@ namespace Vault.Tests
 
 			AccountHistory history = NewAccountHistory(accountId, 0, type.Code, DateTime.Now, false);
 
-			Assert.Equal(1L, Convert.ToInt64(Sql("SELECT count(*) FROM callfollowupqueue WHERE accounthistoryid = " + history.AccountHistoryId)));
+			Assert.Equal(1L, Convert.ToInt64(Sql("SELECT count(*) FROM callfollowupqueue WHERE accounthistoryid = @p0", history.AccountHistoryId)));
 		}
 
 		[Fact]
@@ -400,8 +400,8 @@ namespace Vault.Tests
 			AccountHistory recent = NewAccountHistory(accountId, customerId, hidden.Code, new DateTime(2021, 6, 1), false);
 			string programUrn = Unique("urn:program:");
 			SegmentValue programValue = NewSegmentValue(NewSegment(false));
-			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + programValue.SegmentValueId + ")");
-			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid) VALUES ('" + programUrn + "', " + programValue.SegmentValueId + ")");
+			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (@p0, @p1)", accountId, programValue.SegmentValueId);
+			Sql("INSERT INTO programsegmentvalue (programurn, segmentvalueid) VALUES (@p0, @p1)", programUrn, programValue.SegmentValueId);
 
 			AccountHistories byAccount = F.CreateAccountHistories();
 			byAccount.Filter.Add(AccountHistories.FilterOptions.AccountId, accountId);
@@ -492,8 +492,8 @@ namespace Vault.Tests
 		public void AccountHistoryTypeSaveRolesLinksEveryRoleAndLoadsThemBack()
 		{
 			AccountHistoryType type = NewAccountHistoryType(false, false);
-			int agentId = Convert.ToInt32(Sql("INSERT INTO role (name, code, descr) VALUES ('Agent', '" + Unique("R") + "', 'Agent') RETURNING roleid"));
-			int otherId = Convert.ToInt32(Sql("INSERT INTO role (name, code, descr) VALUES ('Other', '" + Unique("R") + "', 'Other') RETURNING roleid"));
+			int agentId = Convert.ToInt32(Sql("INSERT INTO role (name, code, descr) VALUES ('Agent', @p0, 'Agent') RETURNING roleid", Unique("R")));
+			int otherId = Convert.ToInt32(Sql("INSERT INTO role (name, code, descr) VALUES ('Other', @p0, 'Other') RETURNING roleid", Unique("R")));
 			Role agent = SecurityFactory.CurrentFactory.CreateRole();
 			agent.Load(agentId);
 			agent.AccountHistoryTypeAssociation.RoleId = agentId;
@@ -515,11 +515,11 @@ namespace Vault.Tests
 		public void AccountHistoryTypesLoadAllByCodeByRoleAndByUserFlag()
 		{
 			AccountHistoryType type = NewAccountHistoryType(false, false);
-			int roleId = Convert.ToInt32(Sql("INSERT INTO role (name, code, descr) VALUES ('Agent', '" + Unique("R") + "', 'Agent') RETURNING roleid"));
-			int userId = Convert.ToInt32(Sql("INSERT INTO vaultuser (logonuser, lastname, firstname, password) VALUES ('"
-				+ Unique("u") + "', 'User', 'Test', 'x') RETURNING userid"));
-			Sql("INSERT INTO userrole (userid, roleid) VALUES (" + userId + ", " + roleId + ")");
-			Sql("INSERT INTO roleaccounthistorytype (roleid, accounthistorytypeid, adjustmentselectfl) VALUES (" + roleId + ", " + type.AccountHistoryTypeId + ", true)");
+			int roleId = Convert.ToInt32(Sql("INSERT INTO role (name, code, descr) VALUES ('Agent', @p0, 'Agent') RETURNING roleid", Unique("R")));
+			int userId = Convert.ToInt32(Sql("INSERT INTO vaultuser (logonuser, lastname, firstname, password) VALUES ("
+				+ "@p0, 'User', 'Test', 'x') RETURNING userid", Unique("u")));
+			Sql("INSERT INTO userrole (userid, roleid) VALUES (@p0, @p1)", userId, roleId);
+			Sql("INSERT INTO roleaccounthistorytype (roleid, accounthistorytypeid, adjustmentselectfl) VALUES (@p0, @p1, true)", roleId, type.AccountHistoryTypeId);
 
 			AccountHistoryTypes all = F.CreateAccountHistoryTypes();
 			all.Load();
@@ -641,7 +641,7 @@ namespace Vault.Tests
 		{
 			int accountId = NewAccount();
 			GiftCode giftCode = NewGiftCode(accountId, NewCustomer(accountId));
-			Sql("UPDATE giftcode SET expirationdate = now() - interval '2 days' WHERE accountgiftid = " + giftCode.GiftCodeID);
+			Sql("UPDATE giftcode SET expirationdate = now() - interval '2 days' WHERE accountgiftid = @p0", giftCode.GiftCodeID);
 
 			GiftCode loaded = F.CreateGiftCode();
 			loaded.Load(giftCode.Code);
@@ -687,7 +687,7 @@ namespace Vault.Tests
 		public void PasswordHintQuestionsOfTheProgramLoadAsAListAndOneById()
 		{
 			string programUrn = Unique("urn:program:");
-			int own = Convert.ToInt32(Sql("INSERT INTO passwordhintquestion (question, programurn) VALUES ('Own?', '" + programUrn + "') RETURNING passwordhintquestionid"));
+			int own = Convert.ToInt32(Sql("INSERT INTO passwordhintquestion (question, programurn) VALUES ('Own?', @p0) RETURNING passwordhintquestionid", programUrn));
 			int other = Convert.ToInt32(Sql("INSERT INTO passwordhintquestion (question, programurn) VALUES ('Other?', 'urn:other') RETURNING passwordhintquestionid"));
 			PasswordHintQuestions questions = F.CreatePasswordHintQuestions();
 			try
@@ -756,8 +756,8 @@ namespace Vault.Tests
 		{
 			int accountId = NewAccount();
 			int otherId = NewAccount();
-			Sql("INSERT INTO accountgroup VALUES (" + accountId + ", " + accountId + ", '1111', 250.5, 'Gold'), ("
-				+ accountId + ", " + otherId + ", '2222', 10, 'Classic')");
+			Sql("INSERT INTO accountgroup VALUES (@p0, @p0, '1111', 250.5, 'Gold'), ("
+				+ "@p0, @p1, '2222', 10, 'Classic')", accountId, otherId);
 
 			AccountGroups groups = F.CreateAccountGroups();
 			groups.Filter.Add(AccountGroups.FilterOptions.AccountID, otherId);
@@ -781,7 +781,7 @@ namespace Vault.Tests
 		{
 			int accountId = NewAccount();
 			Sql("INSERT INTO loyaltyhq.annualbalancebonus (accountid, customattributeid, annualbalancebonus, loginuser, anniversaryyear) VALUES ("
-				+ accountId + ", 3, 100, 'batch', 2021), (" + accountId + ", 3, 75.25, 'batch', 2022)");
+				+ "@p0, 3, 100, 'batch', 2021), (@p0, 3, 75.25, 'batch', 2022)", accountId);
 
 			AnnualBalances balances = F.CreateAnnualBalances();
 			balances.Filter.Add(AnnualBalances.FilterOptions.AccountID, accountId);
@@ -848,10 +848,10 @@ namespace Vault.Tests
 			Segment segment = NewSegment(false);
 			SegmentValue program = NewSegmentValue(segment);
 			SegmentValue product = NewSegmentValue(segment);
-			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (" + accountId + ", " + program.SegmentValueId
-				+ "), (" + accountId + ", " + product.SegmentValueId + ")");
+			Sql("INSERT INTO accountsegmentvalue (accountid, segmentvalueid) VALUES (@p0, @p1"
+				+ "), (@p0, @p2)", accountId, program.SegmentValueId, product.SegmentValueId);
 			int vehicleId = Convert.ToInt32(Sql("INSERT INTO redemptionvehicle (typecode, displayname, programsegmentvalueid, productsegmentvalueid) VALUES ('AwardHQ', 'Awards', "
-				+ program.SegmentValueId + ", " + product.SegmentValueId + ") RETURNING redemptionvehicleid"));
+				+ "@p0, @p1) RETURNING redemptionvehicleid", program.SegmentValueId, product.SegmentValueId));
 
 			RedemptionVehicles vehicles = F.CreateRedemptionVehicles();
 			vehicles.Filter.Add(RedemptionVehicles.FilterOptions.AccountID, accountId);
@@ -881,7 +881,7 @@ namespace Vault.Tests
 			int typeId = Convert.ToInt32(Sql("INSERT INTO loyaltyhq.cardproducttype (name) VALUES ('Platinum') RETURNING cardproducttypeid"));
 			long tsysId = 5000000000L + accountId;
 			Sql("INSERT INTO loyaltyhq.tsysaccount (tsysaccountid, accountid, statementdt, status, cardproducttypeid, earningsamount, opendt) VALUES ("
-				+ tsysId + ", " + accountId + ", 20240131, 'A', " + typeId + ", 12.5, '2020-03-04')");
+				+ "@p0, @p1, 20240131, 'A', @p2, 12.5, '2020-03-04')", tsysId, accountId, typeId);
 
 			TsysAccounts accounts = F.CreateTsysAccounts();
 			accounts.Filter.Add(TsysAccounts.FilterOptions.AccountID, accountId);

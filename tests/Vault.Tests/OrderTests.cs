@@ -20,20 +20,20 @@ namespace Vault.Tests
 
 		private static int MakeAccount()
 		{
-			return SqlInt("INSERT INTO account (externalaccount, enrollmentstatuscode, createdt) VALUES ('" + Unique("A")
-				+ "', 'A', now()) RETURNING accountid");
+			return SqlInt("INSERT INTO account (externalaccount, enrollmentstatuscode, createdt) VALUES (@p0"
+				+ ", 'A', now()) RETURNING accountid", Unique("A"));
 		}
 
 		/// <summary>A reward of a new reward type, with one inventory; returns the reward id.</summary>
 		private static int MakeReward(string orderStatusCode = "Pending", int reissueCount = 0, bool returnable = false,
 			string onHand = "ONHAND", string rushMethod = "")
 		{
-			int typeId = SqlInt("INSERT INTO awardtype (awardtypename, orderstatuscode, reissuecount, reissuedays, code) VALUES ('T', '"
-				+ orderStatusCode + "', " + reissueCount + ", 0, '" + Unique("T") + "') RETURNING awardtypeid");
-			int rewardId = SqlInt("INSERT INTO award (name, points, awardtypeid, fulfillmentchannelcd, shippingmethodcd, rushshippingmethodcd, returnablefl) VALUES ('"
-				+ Unique("Lamp ") + "', 250, " + typeId + ", 'VENDOR', 'GROUND', '" + rushMethod + "', " + returnable + ") RETURNING awardid");
-			Sql("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (" + rewardId + ", 'Lamp', '"
-				+ Unique("P") + "', '" + onHand + "') RETURNING 1");
+			int typeId = SqlInt("INSERT INTO awardtype (awardtypename, orderstatuscode, reissuecount, reissuedays, code) VALUES ('T', "
+				+ "@p0, @p1, 0, @p2) RETURNING awardtypeid", orderStatusCode, reissueCount, Unique("T"));
+			int rewardId = SqlInt("INSERT INTO award (name, points, awardtypeid, fulfillmentchannelcd, shippingmethodcd, rushshippingmethodcd, returnablefl) VALUES ("
+				+ "@p0, 250, @p1, 'VENDOR', 'GROUND', @p2, @p3) RETURNING awardid", Unique("Lamp "), typeId, rushMethod, returnable);
+			Sql("INSERT INTO awardinventory (awardid, name, productcd, onhandstatuscode) VALUES (@p0, 'Lamp', "
+				+ "@p1, @p2) RETURNING 1", rewardId, Unique("P"), onHand);
 			return rewardId;
 		}
 
@@ -161,7 +161,7 @@ namespace Vault.Tests
 			VaultException exception = Assert.Throws<VaultException>(() => order.Save());
 
 			Assert.Contains("No order status has the code NoSuchStatus", exception.ToString());
-			Assert.Equal(0, SqlInt("SELECT count(*)::int4 FROM orders WHERE accountid = " + accountId));
+			Assert.Equal(0, SqlInt("SELECT count(*)::int4 FROM orders WHERE accountid = @p0", accountId));
 		}
 
 		#endregion
@@ -185,7 +185,7 @@ namespace Vault.Tests
 			Assert.Equal(3, read.CancelQuantity);
 			Assert.Equal(new[] { "Pending", "OrderCanceled" }, HistoryCodes(detail.OrderDetailId));
 			Assert.Equal("CancelPending", Sql("SELECT t.code FROM accounthistory h JOIN accounthistorytype t USING (accounthistorytypeid) WHERE h.accounthistoryid = "
-				+ detail.AccountHistoryID));
+				+ "@p0", detail.AccountHistoryID));
 		}
 
 		[Fact]
@@ -208,7 +208,7 @@ namespace Vault.Tests
 			Assert.Equal(0, shipped.MessageNumber);
 			Assert.False(shipped.IsReturnable());
 			Assert.Equal(OrderDetail.Messages.TooManyReturned, shipped.MessageNumber);
-			Assert.Equal(1, SqlInt("SELECT count(*)::int4 FROM rmarequest WHERE orderdetailid = " + shipped.OrderDetailId));
+			Assert.Equal(1, SqlInt("SELECT count(*)::int4 FROM rmarequest WHERE orderdetailid = @p0", shipped.OrderDetailId));
 		}
 
 		[Fact]
@@ -224,9 +224,9 @@ namespace Vault.Tests
 			Assert.Equal("ReturnPending", read.OrderStatusCode);
 			Assert.Equal(1, read.PendingReturnQuantity);
 			Assert.Equal(1, read.ReturnableQuantity);
-			Assert.Equal(1, SqlInt("SELECT expectedreturnqty FROM rmarequest WHERE orderdetailid = " + detail.OrderDetailId));
+			Assert.Equal(1, SqlInt("SELECT expectedreturnqty FROM rmarequest WHERE orderdetailid = @p0", detail.OrderDetailId));
 			Assert.Equal("Return", Sql("SELECT t.code FROM orderaccounthistory o JOIN accounthistory h USING (accounthistoryid) "
-				+ "JOIN accounthistorytype t USING (accounthistorytypeid) WHERE o.orderid = " + order.OrderId));
+				+ "JOIN accounthistorytype t USING (accounthistorytypeid) WHERE o.orderid = @p0", order.OrderId));
 		}
 
 		[Fact]

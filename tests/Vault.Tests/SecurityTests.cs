@@ -82,9 +82,9 @@ namespace Vault.Tests
 		}
 
 		/// <summary>Counts rows with a plain query (the access history has no reader in the library).</summary>
-		private static int Count(string sql)
+		private static int Count(string sql, params object[] values)
 		{
-			return SqlInt(sql);
+			return SqlInt(sql, values);
 		}
 
 		[Fact]
@@ -101,7 +101,7 @@ namespace Vault.Tests
 			Assert.True(user.HasProcess(process.Code));
 			Assert.False(user.HasProcess("NoSuchProcess"));
 			Assert.True(LoadUser(saved.UserId).LogonDate >= before);
-			Assert.Equal(1, Count("SELECT count(*) FROM accesshistory WHERE successfl AND comment = 'Successful Login' AND userid = " + saved.UserId));
+			Assert.Equal(1, Count("SELECT count(*) FROM accesshistory WHERE successfl AND comment = 'Successful Login' AND userid = @p0", saved.UserId));
 		}
 
 		[Fact]
@@ -123,12 +123,12 @@ namespace Vault.Tests
 				Assert.Equal(attempt == 3, stored.SuspendedFlag);
 			}
 
-			Assert.Equal(1, Count("SELECT count(*) FROM accesshistory WHERE comment = 'User was suspended' AND userid = " + saved.UserId));
+			Assert.Equal(1, Count("SELECT count(*) FROM accesshistory WHERE comment = 'User was suspended' AND userid = @p0", saved.UserId));
 
 			User suspended = SignIn(saved.LogonUser, "Right1!");
 			Assert.False(suspended.IsLoggedIn);
 			Assert.Equal(User.Messages.UserSuspended, suspended.MessageNumber);
-			Assert.Equal(1, Count("SELECT count(*) FROM accesshistory WHERE comment = 'Attempt to login while suspended' AND userid = " + saved.UserId));
+			Assert.Equal(1, Count("SELECT count(*) FROM accesshistory WHERE comment = 'Attempt to login while suspended' AND userid = @p0", saved.UserId));
 		}
 
 		[Fact]

@@ -29,12 +29,12 @@ namespace Vault.Tests
 		/// <summary>A setting type of the LifeStyleSettings setting with two values; returns the value ids.</summary>
 		private static int[] MakeLifeStyleType(string programUrn, string typeCode)
 		{
-			int typeId = Convert.ToInt32(Sql("INSERT INTO settingtype (settingid, programurn, name, code) VALUES (2, '" + programUrn
-				+ "', 'Sports', '" + typeCode + "') RETURNING settingtypeid"));
-			int golf = Convert.ToInt32(Sql("INSERT INTO settingvalue (settingtypeid, name, code, sequenceno) VALUES (" + typeId
-				+ ", 'Golf', '" + typeCode + "G', 1) RETURNING settingvalueid"));
-			int tennis = Convert.ToInt32(Sql("INSERT INTO settingvalue (settingtypeid, name, code, sequenceno) VALUES (" + typeId
-				+ ", 'Tennis', '" + typeCode + "T', 2) RETURNING settingvalueid"));
+			int typeId = Convert.ToInt32(Sql("INSERT INTO settingtype (settingid, programurn, name, code) VALUES (2, @p0"
+				+ ", 'Sports', @p1) RETURNING settingtypeid", programUrn, typeCode));
+			int golf = Convert.ToInt32(Sql("INSERT INTO settingvalue (settingtypeid, name, code, sequenceno) VALUES (@p0"
+				+ ", 'Golf', @p1, 1) RETURNING settingvalueid", typeId, typeCode + "G"));
+			int tennis = Convert.ToInt32(Sql("INSERT INTO settingvalue (settingtypeid, name, code, sequenceno) VALUES (@p0"
+				+ ", 'Tennis', @p1, 2) RETURNING settingvalueid", typeId, typeCode + "T"));
 			return new[] { typeId, golf, tennis };
 		}
 
@@ -148,7 +148,7 @@ namespace Vault.Tests
 			Assert.Equal("Business.Settings.SettingType.SaveNew.SettingTypeInsertSuccessful", type.MessageCode);
 			type.Save();
 			Assert.Equal("Business.Settings.SettingType.SaveExisting.SettingTypeUpdateSuccessful", type.MessageCode);
-			Assert.Equal(1L, Convert.ToInt64(Sql("SELECT count(*) FROM settingtype WHERE settingtypeid = " + type.SettingTypeID)));
+			Assert.Equal(1L, Convert.ToInt64(Sql("SELECT count(*) FROM settingtype WHERE settingtypeid = @p0", type.SettingTypeID)));
 		}
 
 		[Fact]
@@ -502,10 +502,10 @@ namespace Vault.Tests
 		public void ScriptLoadsByIdByObjectAndByObjectAndSection()
 		{
 			string obj = Unique("Page");
-			int defaultId = Convert.ToInt32(Sql("INSERT INTO script (object, section, defaultfl, script) VALUES ('" + obj
-				+ "', '', true, 'Welcome') RETURNING scriptid"));
-			Sql("INSERT INTO script (object, section, accountid, script) VALUES ('" + obj + "', '', 77, 'Welcome back')");
-			Sql("INSERT INTO script (object, section, defaultfl, script) VALUES ('" + obj + "', 'Footer', true, 'Bye')");
+			int defaultId = Convert.ToInt32(Sql("INSERT INTO script (object, section, defaultfl, script) VALUES (@p0"
+				+ ", '', true, 'Welcome') RETURNING scriptid", obj));
+			Sql("INSERT INTO script (object, section, accountid, script) VALUES (@p0, '', 77, 'Welcome back')", obj);
+			Sql("INSERT INTO script (object, section, defaultfl, script) VALUES (@p0, 'Footer', true, 'Bye')", obj);
 
 			Script script = AdminFactory.CurrentFactory.CreateScript();
 			script.Load(obj);
@@ -538,8 +538,8 @@ namespace Vault.Tests
 		public void ProgramConfigurationLoadsByCodeAndProgramButIsNotSaved()
 		{
 			string code = Unique("C"), programUrn = Unique("urn:program:");
-			Sql("INSERT INTO delivery.programconfiguration (code, programurn, configuration) VALUES ('" + code + "', '"
-				+ programUrn + "', '<configuration points=\"2\"/>')");
+			Sql("INSERT INTO delivery.programconfiguration (code, programurn, configuration) VALUES (@p0, "
+				+ "@p1, '<configuration points=\"2\"/>')", code, programUrn);
 
 			ProgramConfiguration configuration = new ProgramConfiguration();
 			configuration.Load(code, programUrn);
@@ -566,8 +566,8 @@ namespace Vault.Tests
 			Assert.Equal(0, mail.Send());
 
 			Assert.Equal("Rewards|rewards@example.com|Ann|ann@example.com|desk@example.com|You have 500 points.",
-				Sql("SELECT concat_ws('|', fromname, fromaddress, recptname, recptaddress, cclist, bodytext) FROM aspmail WHERE subject = '"
-					+ subject + "'"));
+				Sql("SELECT concat_ws('|', fromname, fromaddress, recptname, recptaddress, cclist, bodytext) FROM aspmail WHERE subject = "
+					+ "@p0", subject));
 		}
 
 		#endregion

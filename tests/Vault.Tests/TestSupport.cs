@@ -25,20 +25,24 @@ namespace Vault.Tests
 		}
 
 		/// <summary>
-		/// Runs a PostgreSQL statement as a SQL batch and returns its first value.
+		/// Runs a PostgreSQL statement and returns its first value; values[i] is bound as parameter @p{i}
+		/// (without values the statement goes as a SQL batch, with them through sp_executesql).
 		/// </summary>
-		internal static object Sql(string sql)
+		internal static object Sql(string sql, params object[] values)
 		{
 			using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["VaultConnection"].ConnectionString))
 			{
 				conn.Open();
-				return new SqlCommand(sql, conn).ExecuteScalar();
+				SqlCommand command = new SqlCommand(sql, conn);
+				for (int i = 0; i < values.Length; i++)
+					command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+				return command.ExecuteScalar();
 			}
 		}
 
-		internal static int SqlInt(string sql)
+		internal static int SqlInt(string sql, params object[] values)
 		{
-			return Convert.ToInt32(Sql(sql));
+			return Convert.ToInt32(Sql(sql, values));
 		}
 
 		/// <summary>
