@@ -76,14 +76,6 @@ CREATE TABLE airawardfee (
     PRIMARY KEY (airawardid, feeid)
 );
 
--- The award-fee links that the catalogue's RewardFeeAssociation saves (Fees by RewardId reads
--- them); created here only if the catalogue's script has not made it already.
-CREATE TABLE IF NOT EXISTS awardfeeassociation (
-    associationid serial PRIMARY KEY,
-    awardid int4 NOT NULL,
-    feeid int4 NOT NULL
-);
-
 -- A fee row as Fee.SetValues reads it.
 CREATE TYPE feerow AS (feeid int4, amount numeric, paymentmethodtypeid int4, feetypeid int4,
     feetypecode varchar, code varchar, name varchar, descr varchar, currencytypeid int4, pointtypeid int4,

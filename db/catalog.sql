@@ -70,8 +70,8 @@ CREATE TABLE awardroleassociation (
     roleid int4 NOT NULL
 );
 
--- Also made by accounting.sql when it loads first.
-CREATE TABLE IF NOT EXISTS awardfeeassociation (
+-- The award-fee links; accounting.sql's fees by reward read them.
+CREATE TABLE awardfeeassociation (
     associationid serial PRIMARY KEY,
     awardid int4 NOT NULL,
     feeid int4 NOT NULL

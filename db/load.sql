@@ -6,7 +6,7 @@
 \ir currency.sql
 \ir customers.sql
 \ir membership.sql
-\ir accounting.sql
 \ir catalog.sql
+\ir accounting.sql
 \ir orders.sql
 \ir cart.sql

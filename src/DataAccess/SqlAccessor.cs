@@ -38,7 +38,6 @@ namespace Obvifen.PRIVAVEX.DataAccess
 			NVarChar = SqlDbType.NVarChar,
 			SmallDateTime = SqlDbType.SmallDateTime,
 			SmallMoney = SqlDbType.SmallMoney,
-			TinyInt = SqlDbType.TinyInt,
 			VarChar = SqlDbType.VarChar,
 			Text = SqlDbType.Text,
 
@@ -64,7 +63,6 @@ namespace Obvifen.PRIVAVEX.DataAccess
 		{
 			Input = ParameterDirection.Input,
 			Output = ParameterDirection.Output,
-			InputOutput = ParameterDirection.InputOutput,
 			INPUT = Input, pdInput = Input, PD_INPUT = Input
 		}
 

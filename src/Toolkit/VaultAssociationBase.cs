@@ -210,21 +210,31 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 
 		protected virtual void BuildSaveNewParameters(ref ArrayList parameters)
 		{
-			parameters.Add(new SqlAccessor.Parameter(FIRSTIDPARAM, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.firstId, SqlAccessor.NumericSize.Int));
-			parameters.Add(new SqlAccessor.Parameter(SECONDIDPARAM, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.secondId, SqlAccessor.NumericSize.Int));
+			this.AddIdParameters(parameters);
 		}
 
 		protected virtual void BuildSaveExistingParameters(ref ArrayList parameters)
 		{
-			parameters.Add(new SqlAccessor.Parameter(ASSOCIATIONIDPARAMETER, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.associationId, SqlAccessor.NumericSize.Int));
-			// The base id parameters only: a subclass that overrides both builders appends its own.
-			parameters.Add(new SqlAccessor.Parameter(FIRSTIDPARAM, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.firstId, SqlAccessor.NumericSize.Int));
-			parameters.Add(new SqlAccessor.Parameter(SECONDIDPARAM, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.secondId, SqlAccessor.NumericSize.Int));
+			parameters.Add(IntParameter(ASSOCIATIONIDPARAMETER, this.associationId));
+			// Not through BuildSaveNewParameters: a subclass that overrides both builders appends
+			// its own parameters to each.
+			this.AddIdParameters(parameters);
 		}
 
 		protected virtual void BuildDeleteParameters(ref ArrayList parameters)
 		{
-			parameters.Add(new SqlAccessor.Parameter(ASSOCIATIONIDPARAMETER, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, this.associationId, SqlAccessor.NumericSize.Int));
+			parameters.Add(IntParameter(ASSOCIATIONIDPARAMETER, this.associationId));
+		}
+
+		private void AddIdParameters(ArrayList parameters)
+		{
+			parameters.Add(IntParameter(FIRSTIDPARAM, this.firstId));
+			parameters.Add(IntParameter(SECONDIDPARAM, this.secondId));
+		}
+
+		private static SqlAccessor.Parameter IntParameter(string name, int value)
+		{
+			return new SqlAccessor.Parameter(name, SqlAccessor.DataTypes.Int, SqlAccessor.ParamDirections.Input, value, SqlAccessor.NumericSize.Int);
 		}
 
 		private void ClearMessages()

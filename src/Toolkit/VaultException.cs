@@ -59,7 +59,6 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 		{
 			this.displayMessage = displayMessage;
 			this.blockName = blockName;
-			this.DisplayToUser = displayToUser;
 			this.callStack.Add(blockName);
 			if (logException)
 			{
@@ -70,8 +69,6 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 		public virtual string DisplayMessage { get { return this.displayMessage; } }
 
 		public virtual string BlockName { get { return this.blockName; } }
-
-		public virtual bool DisplayToUser { get; private set; }
 
 		/// <summary>
 		/// The block names and locations the exception passed through, innermost first.
