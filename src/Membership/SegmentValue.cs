@@ -387,6 +387,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 					if (dr.Read())
 					{
 						this.SetValues(dr);
+						this.messageNumber = 0;
+						this.messageText = "";
+						this.messageCode = "";
 					}
 					else
 					{

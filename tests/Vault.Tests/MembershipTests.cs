@@ -172,6 +172,7 @@ namespace Vault.Tests
 			SegmentValue byCode = F.CreateSegmentValue();
 			byCode.Code = value.Code;
 			byCode.Load();
+			Assert.Equal(0, byCode.MessageNumber);
 			Assert.Equal(value.SegmentValueId, byCode.SegmentValueId);
 			Assert.Equal("Changed", byCode.Description);
 		}
