@@ -198,13 +198,23 @@ LANGUAGE sql AS $$
     RETURNING s.*
 $$;
 
--- The account's points by category: the adjustments of the currency engine are its adjusted points.
+-- The account's points by category, in the primary point type only: the adjustments of the currency
+-- engine are its adjusted points; its order lines are its redeemed points, the unit points and rush fee
+-- (held per unit) and the line's share of its additional payment for each unit neither cancelled nor returned.
 CREATE FUNCTION getaccountpoints(accountid int4) RETURNS TABLE (pointcategory varchar, points numeric)
 LANGUAGE plpgsql STABLE AS $$
 BEGIN
     RETURN QUERY
     SELECT 'Adjusted'::varchar, coalesce(sum(a.points), 0)::numeric
-    FROM adjustment a WHERE a.accountid = getaccountpoints.accountid;
+    FROM adjustment a JOIN pointtype p ON p.pointtypeid = a.pointtypeid
+    WHERE a.accountid = getaccountpoints.accountid AND p.code = 'Primary';
+    RETURN QUERY
+    SELECT 'Redeemed'::varchar, coalesce(sum((d.qty - d.cancelqty - d.returnqty)
+        * (CASE WHEN d.pointtypecode = 'Primary' THEN d.points ELSE 0 END
+            + CASE WHEN d.rushshipfeepointtypecode = 'Primary' THEN d.rushshipfee ELSE 0 END)
+        + CASE WHEN d.addlpaymentpointtypecode = 'Primary'
+            THEN d.addlpayment * (d.qty - d.cancelqty - d.returnqty) / nullif(d.qty, 0) ELSE 0 END), 0)::numeric
+    FROM orderdetail d WHERE d.accountid = getaccountpoints.accountid;
 END
 $$;
 

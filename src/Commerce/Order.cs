@@ -729,7 +729,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 			}
 			else
 			{
-				detail.SetAdditionalFee(item.AdditionalFeePoints, item.AdditionalChargesPointTypeCode);
+				detail.SetAdditionalFee(item.AdditionalChargesFlag ? item.Quantity * item.Reward.Fees.TotalAdditionalFeePoints : 0,
+					item.AdditionalChargesPointTypeCode);
 			}
 			return detail;
 		}

@@ -842,6 +842,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					else
 					{
 						this.accountHistoryID = accountHistoryObject.AccountHistoryId;
+						theProcess = "Saving order detail";
+						this.Save(ref myConnection, ref myTransaction);
+						goodTransaction = (messageNumber == 0);
 					}
                 }
             }
@@ -2646,8 +2649,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
         
 
         /// <summary>
-        /// The checks short-circuit in this order, so only the first failure's message is set. The
-        /// order id and reward inventory id checks return false without setting any message.
+        /// The checks short-circuit in this order, so only the first failure's message is set.
         /// </summary>
         protected virtual bool IsValidForSave()
         {
@@ -2750,6 +2752,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 				theProcess = "Checking RewardInventoryId";
 				if (rewardInventoryId.Equals(0))
 				{
+					messageNumber = 100;
+					messageText = "The Reward Inventory ID is required";
+					messageCode = "Business.Commerce.OrderDetail.IsValidRewardInventoryId.RewardInventoryIdNotSpecified";
 					return false;
 				}
 				return true;
@@ -2831,6 +2836,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                 theProcess = "Checking OrderId";
                 if (orderId.Equals(0))
                 {
+                    messageNumber = 100;
+                    messageText = "The Order ID is required";
+                    messageCode = "Business.Commerce.OrderDetail.IsValidOrderId.OrderIdNotSpecified";
                     return false;
                 }
                 return true;

@@ -1030,6 +1030,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 				// Only 0 counts as unset; a negative id passes.
 				if(this.orderDetailHistoryId.Equals(0))
 				{
+					this.messageNumber = 100;
+					this.messageText = "OrderDetailHistory Id must have a value.";
+					this.messageCode = "Business.Commerce.OrderDetailPaymentDetailHistory." + "IsValidOrderDetailHistoryId.OrderDetailHistoryIdNotSpecified";
 					return false;
 				}
 				return true;	

@@ -662,7 +662,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 
                     // update shipping method
                     processStep = "Updating existing Shipping Method Record";
-                    rowsAffected = dataLayer.RunSP(SP_SAVEEXISTINGNAME, ref parameters);
+                    rowsAffected = dataLayer.RunSP(SP_SAVEEXISTINGNAME, ref parameters, ref conn, ref trans);
 
                     if (messageNumber == 0)
                     {

@@ -445,15 +445,15 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
             try
             {
                 // Add(reward, quantity) returns 0 both for a rejected reward and for an item
-                // placed at index 0, so iIndex >= 0 is always true here. When validation fails,
-                // the custom attributes are written onto whatever item sits at index 0; callers
-                // must check MessageNumber to tell the cases apart.
+                // placed at index 0, so the message tells them apart: a rejected add returns here
+                // and changes no item.
                 int iIndex = Add(reward, quantity);
-                if (iIndex >= 0)
+                if (this.messageNumber != SUCCESS)
                 {
-                    ((ShoppingCartItem)InnerList[iIndex]).ItemCustomAttributes = itemCustomAttributes;
-                    ((ShoppingCartItem)InnerList[iIndex]).OrderItemCustomizations = itemCustomizations;
+                    return iIndex;
                 }
+                ((ShoppingCartItem)InnerList[iIndex]).ItemCustomAttributes = itemCustomAttributes;
+                ((ShoppingCartItem)InnerList[iIndex]).OrderItemCustomizations = itemCustomizations;
 
                 // Loop through all of the custom attributes in the shopping cart item.
                 foreach (RewardCustomAttribute currentCustomAttribute in reward.CustomAttributes)

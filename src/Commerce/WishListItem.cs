@@ -678,7 +678,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					sErrLocation = "Creating WishListItem record.";
 					// The returned id becomes this item's id, so later saves go through the update
 					// path.
-					this.wishListItemId = sqlAccessor.RunSPReturnNumber(SP_SAVENEWNAME, "@WishListItemID",ref txParameters);
+					this.wishListItemId = sqlAccessor.RunSPReturnNumber(SP_SAVENEWNAME, "@WishListItemID",ref txParameters, ref conn, ref trans);
 					this.messageNumber = 0;
 				}
 			}

@@ -304,7 +304,7 @@ namespace Vault.Tests
 		}
 
 		[Fact]
-		public void ItemsTakeTheirCustomAttributesAndCustomizationsAndAPointConversionPricesThem()
+		public void ItemsTakeTheirCustomAttributesAndAPointConversionPricesThemUnlessTheAddIsRefused()
 		{
 			Reward card = NewReward(1);
 			int amountId = CustomAttribute(card, "PointsPerCurrencyUnit", "2");
@@ -323,6 +323,13 @@ namespace Vault.Tests
 			Assert.Equal(0, cart.Add(UniqueNumber(), 1, attributes));
 			Assert.Equal(1000, cart.MessageNumber);
 			Assert.Same(byId, cart[0].ItemCustomAttributes);
+			Reward trip = NewReward(1, r => r.IsTravelAward = true);
+			Sql("INSERT INTO awardcustomattribute (awardid, customattributeid) VALUES (@p0, @p1) RETURNING 1", trip.RewardId, amountId);
+			Assert.Equal(0, cart.Add(trip, 1, attributes, customizations));
+			Assert.Equal("Business.Commerce.ShoppingCart.IsValidReward.AddTravelReward", cart.MessageCode);
+			Assert.Single(cart);
+			Assert.Same(byId, cart[0].ItemCustomAttributes);
+			Assert.Equal(5m, cart[0].Reward.Points);
 
 			Assert.Equal(1, cart.Add(card, 1, attributes, customizations));
 			Assert.Equal(50m, cart[1].Reward.Points);

@@ -413,7 +413,7 @@ namespace Vault.Tests
 		}
 
 		[Fact]
-		public void TransferRefusedForMissingPointsOrAnAccountNotEnrolledChangesNothing()
+		public void TransferRefusedForMissingPrimaryPointsOrAnAccountNotEnrolledChangesNothing()
 		{
 			string staff = NewStaff(10000);
 			Account from = NewAccount();
@@ -424,7 +424,10 @@ namespace Vault.Tests
 			manager.TransferPoints(from.AccountId, to.AccountId, 500m, "W", staff, 0);
 			Assert.EndsWith("TransferPoints.InsufficientPoints", manager.MessageCode);
 			Assert.Equal("300", manager.MessageParams["#m#AvailablePoints#m#"]);
-			manager.TransferPoints(to.AccountId, from.AccountId, 1m, "W", staff, 0);
+			Sql("WITH t AS (INSERT INTO pointtype (code, name, descr, weight, durationdays, expireddt, conversionratio, currencytypeid) SELECT @p0, "
+				+ "'Tier', 'Tier', 2, 0, '9999-12-31', 1, currencytypeid FROM currencytype WHERE code = 'USD' RETURNING pointtypeid) INSERT INTO adjustment "
+				+ "(adjustmentdt, effectivedt, points, accountid, sourcecode, pointtypeid) SELECT now(), now(), 60, @p1, 'W', pointtypeid FROM t RETURNING 1", Unique("T"), to.AccountId);
+			manager.TransferPoints(to.AccountId, from.AccountId, 60m, "W", staff, 0);
 			Assert.EndsWith("TransferPoints.NoPointsToTransfer", manager.MessageCode);
 			manager.TransferPoints(from.AccountId, to.AccountId, 0m, "W", staff, 0);
 			Assert.EndsWith("TransferPoints.PointsToTransferNotSpecified", manager.MessageCode);

@@ -169,17 +169,29 @@ namespace Vault.Tests
 		#region Order service
 
 		[Fact]
-		public void CancelBooksTheQuantityWritesTheHistoryAndTheCallerSavesIt()
+		public void AnOrderSpendsThePrimaryPointsAndItsFeesAndCancelSavesTheLineAndGivesThemBack()
 		{
 			int accountId = MakeAccount();
-			Order order = PlaceOrder(accountId, MakeReward(), 3);
+			Sql("INSERT INTO adjustment (adjustmentdt, effectivedt, points, accountid, sourcecode, pointtypeid) SELECT now(), now(), "
+				+ "1000, @p0, 'W', pointtypeid FROM pointtype WHERE code = 'Primary' RETURNING 1", accountId);
+			int rewardId = MakeReward();
+			Sql("WITH f AS (INSERT INTO fee (amount, feetypeid, code, name, paymentmethodtypecode, pointtypecode) SELECT 15, feetypeid, @p0, "
+				+ "'Fee', 'POINTS', 'Primary' FROM feetype WHERE code = 'AgencyService' RETURNING feeid) "
+				+ "INSERT INTO awardfeeassociation (awardid, feeid) SELECT @p1, feeid FROM f RETURNING 1", Unique("F"), rewardId);
+			ShoppingCart cart = MakeCart(rewardId, 3);
+			cart.AdditionalChargesFlag = true;
+			Order order = F.CreateOrder(cart);
+			order.AccountId = accountId;
+			order.Save();
 			OrderDetail detail = LoadDetail(order.Details[0].OrderDetailId);
+			Assert.Equal(45m, detail.AdditionalPayment);
+			Assert.Equal(205m, CurrencyEngineTests.Available(accountId));
 
 			detail.Cancel();
 			Assert.Equal(0, detail.MessageNumber);
 			Assert.True(detail.AccountHistoryID > 0);
-			detail.Save();
 
+			Assert.Equal(1000m, CurrencyEngineTests.Available(accountId));
 			OrderDetail read = LoadDetail(detail.OrderDetailId);
 			Assert.Equal("OrderCanceled", read.OrderStatusCode);
 			Assert.Equal(3, read.CancelQuantity);
