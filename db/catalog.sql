@@ -601,12 +601,11 @@ LANGUAGE sql AS $$
     VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10) RETURNING fulfillmentchannelid
 $$;
 
--- rowcount: the rows updated (0 when the channel is not there).
+-- Returns the rows updated (0 when the channel is not there).
 CREATE FUNCTION saveexistingfulfillmentchannel(fulfillmentchannelid int4, fulfillmentchannelcd varchar, descr varchar,
     acknowledgementfl boolean, waitingperiod varchar, virtualinventoryfl boolean, returnsserialnofl boolean,
-    useseedforserialnofl boolean, usebankofserialnosfl boolean, charityfl boolean, ccgspecialprocessingfl boolean,
-    INOUT rowcount int4 DEFAULT NULL)
-LANGUAGE sql AS $$
+    useseedforserialnofl boolean, usebankofserialnosfl boolean, charityfl boolean, ccgspecialprocessingfl boolean)
+RETURNS int4 LANGUAGE sql AS $$
     WITH u AS (UPDATE fulfillmentchannel SET fulfillmentchannelcd = $2, descr = $3, acknowledgementfl = $4,
         waitingperiod = $5, virtualinventoryfl = $6, returnsserialnofl = $7, useseedforserialnofl = $8,
         usebankofserialnosfl = $9, charityfl = $10, ccgspecialprocessingfl = $11

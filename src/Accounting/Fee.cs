@@ -302,10 +302,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Accounting
 				parameters.Add(new SqlAccessor.Parameter(AMOUNTPARAM, SqlAccessor.DataTypes.Money, SqlAccessor.ParamDirections.Input, amount, 8));
 
 				msg = "Adding parameter for field PaymentMethodTypeCode";
-				// The payment method code sent here comes from the PaymentMethodType property,
-				// which loads itself from paymentMethodTypeID on first access, not from the
-				// paymentMethodTypeCode field that IsValidPaymentMethodTypeCode checks.
-				parameters.Add(new SqlAccessor.Parameter(PAYMENTMETHODTYPECODEPARAM, SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, PaymentMethodType.Code, 24));
+				parameters.Add(new SqlAccessor.Parameter(PAYMENTMETHODTYPECODEPARAM, SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, paymentMethodTypeCode, 24));
 
 				msg = "Adding parameter for field FeeTypecode";
 				// Sizes of 24 for codes, 100 for Name and 255 for Descr set the VarChar length

@@ -399,7 +399,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 				parameters = new System.Collections.ArrayList();
 				BuildSaveNewParameters(ref parameters);
 				parseObject = "Creating Bulletin Record";
-				bulletinId = sqlAccessor.RunSPReturnNumber(SP_SAVENEWNAME, "@BulletinID", ref parameters);
+				bulletinId = sqlAccessor.RunSPReturnNumber(SP_SAVENEWNAME, "@BulletinID", ref parameters, ref conn, ref trans);
 				this.messageNumber = 0;
 				this.messageText = "Bulletin Record: " + this.bulletinId.ToString() + " was inserted successfully.";
 				this.messageCode = "Business.Administration.Bulletin.SaveNew.BulletinInsertSuccessful";
@@ -434,6 +434,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 				if (!IsValidBulletinImportanceTypeCode()) return false;
 				if (!IsValidStartDt()) return false;
 				if (!IsValidEndDt()) return false;
+				if (!IsValidMessage()) return false;
 				return true;
 			}
 			catch(Exception e)

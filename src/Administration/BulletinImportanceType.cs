@@ -576,6 +576,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 				if (reader.Read())
 				{
 					SetValues(reader);
+					messageNumber = 0;
+					messageText = "";
 				}
 				else
 				{

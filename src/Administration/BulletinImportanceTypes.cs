@@ -264,6 +264,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 			
 			try
 			{
+				messageNumber = 0;
+				messageText = "";
+				messageCode = "";
+				messageParams.Clear();
 				currProcName = "Saving BulletinImportanceType objects";
 				// Each element saves on its own connection and picks insert or update from its own
 				// id. An exception stops the loop, and elements already saved are not undone.
@@ -271,6 +275,14 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 				{
 					currProcName = "Saving BulletinImportanceType: " + element.BulletinImportanceTypeId.ToString();
 					element.Save();
+					if (element.MessageNumber != 0)
+					{
+						messageNumber = 1000;
+						messageText = element.MessageText;
+						messageCode = element.MessageCode;
+						messageParams = element.MessageParams;
+						return;
+					}
 				}
 			}
 			catch (VaultException exc)

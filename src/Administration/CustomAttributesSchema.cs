@@ -220,14 +220,12 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
                 reader = (SqlDataReader)sqlaccessor.RunSPReturnDataReader(SP_GetCustomAttributesSchemaByTableNameAndProgramUrn, ref parameters);
 
                 // Only the first row is used. With no row, the defaults from the constructor
-                // remain, yet Loaded is still set. A later Save therefore takes the existing-row
-                // path with Id 0.
+                // remain and Loaded stays false, so a later Save inserts a new row.
                 if (reader.Read())
                 {
                     customAttributesSchema.SetValues(reader);
+                    customAttributesSchema.Loaded = true;
                 }
-
-                customAttributesSchema.Loaded = true;
             }
             catch (VaultException vaultEx)
             {

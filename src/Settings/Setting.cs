@@ -635,13 +635,13 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
             try 
             {
                 section = "Adding Name parameter";
-                parameters.Add(new SqlAccessor.Parameter("@Name", SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, this.name, 50));
+                parameters.Add(new SqlAccessor.Parameter("@Name", SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, this.name, 100));
 
                 section = "Adding Code parameter";
-                parameters.Add(new SqlAccessor.Parameter("@Code", SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, this.code, 24));
+                parameters.Add(new SqlAccessor.Parameter("@Code", SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, this.code, 100));
 
                 section = "Adding Description parameter";
-                parameters.Add(new SqlAccessor.Parameter("@Descr", SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, this.descr, 255));
+                parameters.Add(new SqlAccessor.Parameter("@Descr", SqlAccessor.DataTypes.VarChar, SqlAccessor.ParamDirections.Input, this.descr, 256));
             }
             catch (Exception ex) 
             {

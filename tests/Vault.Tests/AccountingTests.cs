@@ -40,9 +40,6 @@ namespace Vault.Tests
 			fee.Code = Unique("F");
 			fee.Name = "Booking fee";
 			fee.PaymentMethodTypeCode = "CREDIT";
-			PaymentMethodType credit = CurrencyFactory.CurrentFactory.CreatePaymentMethodType();
-			credit.Load("CREDIT");
-			fee.PaymentMethodType = credit;
 			CurrencyType dollars = CurrencyFactory.CurrentFactory.CreateCurrencyType();
 			dollars.Load("USD");
 			fee.CurrencyType = dollars;
@@ -120,7 +117,7 @@ namespace Vault.Tests
 			Assert.Equal(fee.Code, loaded.Code);
 			Assert.Equal("CREDIT", loaded.PaymentMethodTypeCode);
 			Assert.Equal("CREDIT", loaded.GetPaymentMethod().Code);
-			Assert.Equal(fee.PaymentMethodType.PaymentMethodTypeID, loaded.PaymentMethodTypeID);
+			Assert.Equal(loaded.GetPaymentMethod().PaymentMethodTypeID, loaded.PaymentMethodTypeID);
 			Assert.Equal("USD", loaded.GetCurrencyType().Code);
 			Assert.Equal(GeneralLedgerEntryType.FEE, loaded.GetGeneralLedgerEntryType().Code);
 		}

@@ -629,6 +629,9 @@ namespace Vault.Tests
 			byId.FulfillmentChannelId = channel.FulfillmentChannelId;
 			byId.Load();
 			Assert.Equal("Donations", byId.Description);
+			byId.FulfillmentChannelId = int.MaxValue;
+			byId.Save();
+			Assert.Equal("Business.Commerce.Catalog.FulfillmentChannel.SaveExisting.FulfillmentChannelNotUpdated", byId.MessageCode);
 		}
 
 		[Fact]

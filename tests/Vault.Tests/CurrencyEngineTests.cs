@@ -359,6 +359,24 @@ namespace Vault.Tests
 		}
 
 		[Fact]
+		public void AdjustmentsStopAtARefusedAdjustmentAndReportIt()
+		{
+			int accountId = NewAccountId();
+			string staff = NewStaff(1000);
+			Adjustment good = NewAdjustment(accountId, 5m, DateTime.Now, staff);
+			good.MerchantCode = "MERCH-A";
+			Adjustment noAccount = NewAdjustment(accountId, 6m, DateTime.Now, staff);
+			noAccount.AccountId = 0;
+			Adjustments batch = CurrencyFactory.CurrentFactory.CreateAdjustments();
+			batch.Add(good);
+			batch.Add(noAccount);
+			batch.Save();
+			Assert.Equal(1000, batch.MessageNumber);
+			Assert.EndsWith("AccountIdNotSpecified", batch.MessageCode);
+			Assert.Equal("0", good.MerchantID);
+		}
+
+		[Fact]
 		public void AdjustmentNeedsAKnownStaffUserWithinTheRolesAdjustmentLimit()
 		{
 			int accountId = NewAccountId();
@@ -479,6 +497,7 @@ namespace Vault.Tests
 			VaultTransactions all = CurrencyFactory.CurrentFactory.CreateVaultTransactions(accountId);
 			all.Load();
 			Assert.Equal(0, all.MessageNumber);
+			Assert.True(all.Loaded);
 			Assert.Equal(new[] { 40m, -15m }, all.Cast<VaultTransaction>().Select(t => t.Amount));
 			VaultTransaction transaction = all.Cast<VaultTransaction>().First();
 			Assert.Equal(first.AdjustmentID, transaction.RecordID);
@@ -489,6 +508,7 @@ namespace Vault.Tests
 
 			VaultTransactions july = CurrencyFactory.CurrentFactory.CreateVaultTransactions(accountId, new DateTime(2024, 7, 1), new DateTime(2024, 7, 31));
 			july.Load();
+			Assert.True(july.Loaded);
 			Assert.Equal(40m, Assert.Single(july.Cast<VaultTransaction>()).Amount);
 
 			VaultTransactions none = CurrencyFactory.CurrentFactory.CreateVaultTransactions(accountId, new DateTime(2023, 1, 1), new DateTime(2023, 2, 1));

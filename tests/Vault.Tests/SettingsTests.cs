@@ -57,13 +57,13 @@ namespace Vault.Tests
 		public void SettingSavesLoadsAndIsFoundInItsCollection()
 		{
 			Setting setting = SettingsFactory.CurrentFactory.CreateSetting();
-			setting.Name = "  Newsletter  ";
-			setting.Code = Unique("N");
+			setting.Name = "  Newsletter" + new string('s', 70) + "  ";
+			setting.Code = Unique("N").PadRight(46, 'n');
 			setting.Description = "Monthly news";
 
 			setting.Save();
 			Assert.Equal("Business.Settings.Setting.SaveNew.InsertSuccessful", setting.MessageCode);
-			setting.Description = "Weekly news";
+			setting.Description = new string('w', 256);
 			setting.Save();
 			Assert.Equal("Business.Settings.Setting.SaveExisting.SettingUpdateSuccessful", setting.MessageCode);
 
@@ -71,9 +71,9 @@ namespace Vault.Tests
 			loaded.SettingID = setting.SettingID;
 			loaded.Load();
 			Assert.Equal(0, loaded.MessageNumber);
-			Assert.Equal("Newsletter", loaded.Name);
+			Assert.Equal("Newsletter" + new string('s', 70), loaded.Name);
 			Assert.Equal(setting.Code, loaded.Code);
-			Assert.Equal("Weekly news", loaded.Description);
+			Assert.Equal(new string('w', 256), loaded.Description);
 
 			Settings settings = SettingsFactory.CurrentFactory.CreateSettings();
 			settings.Load();
@@ -328,6 +328,25 @@ namespace Vault.Tests
 		}
 
 		[Fact]
+		public void BulletinNeedsAMessageAndSavesInTheCallersTransaction()
+		{
+			Bulletin bulletin = NewBulletin("HIGH", UniqueDay(), " ");
+			SqlConnection conn = null;
+			SqlTransaction trans = null;
+			bulletin.Save(ref conn, ref trans);
+			Assert.Equal("Business.Administration.Bulletin.IsValidMessage.MessageNotSpecified", bulletin.MessageCode);
+
+			bulletin.Message = "Rolled back";
+			bulletin.Save(ref conn, ref trans);
+			Assert.Equal(0, bulletin.MessageNumber);
+			SqlAccessor accessor = new SqlAccessor();
+			accessor.FinalizeTransaction(ref trans, false);
+			accessor.FinalizeConnection(ref conn);
+			bulletin.Load();
+			Assert.Equal(1000, bulletin.MessageNumber);
+		}
+
+		[Fact]
 		public void BulletinsLoadByViewDateAndByDateCriteria()
 		{
 			DateTime start = UniqueDay();
@@ -397,6 +416,13 @@ namespace Vault.Tests
 			loaded = AdminFactory.CurrentFactory.CreateBulletinImportanceType(int.MaxValue);
 			loaded.Load();
 			Assert.Equal(1000, loaded.MessageNumber);
+			loaded.Load(type.BulletinImportanceTypeId);
+			Assert.Equal(0, loaded.MessageNumber);
+
+			types.Clear();
+			types.Add(AdminFactory.CurrentFactory.CreateBulletinImportanceType());
+			types.Save();
+			Assert.Equal(1000, types.MessageNumber);
 		}
 
 		#endregion
@@ -428,7 +454,7 @@ namespace Vault.Tests
 				string key = "rewardsexamplecom" + table + programUrn;
 
 				CustomAttributesSchema none = CustomAttributesSchema.Load(table, programUrn);
-				Assert.True(none.Loaded);
+				Assert.False(none.Loaded);
 				Assert.Equal(0, none.Id);
 				Assert.Same(none, HttpContext.Current.Cache[key]);
 

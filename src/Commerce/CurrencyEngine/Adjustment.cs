@@ -1137,7 +1137,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 
 		public virtual string MerchantID
 		{
-			get { return this.merchantCode; }
+			get { return this.merchantId.ToString(); }
 		}
 
 		public virtual int AccountHistoryId

@@ -252,6 +252,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 
 			try
 			{
+				messageNumber = 0;
+				messageText = "";
+				messageCode = "";
+				messageParams.Clear();
 				methodName = "Saving Adjustment objects";
 				// Items are saved one at a time in list order; a failure stops the loop and
 				// earlier saves are not undone here.
@@ -261,6 +265,14 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 					// points to the item that failed.
 					methodName = "Saving Adjustment: " + adjustment.AdjustmentID.ToString();
 					adjustment.Save();
+					if (adjustment.MessageNumber != 0)
+					{
+						messageNumber = 1000;
+						messageText = adjustment.MessageText;
+						messageCode = adjustment.MessageCode;
+						messageParams = adjustment.MessageParams;
+						return;
+					}
 				}
 			}
 			catch (VaultException vaultError)

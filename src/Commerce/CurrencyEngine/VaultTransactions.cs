@@ -25,7 +25,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 		protected DateTime transactionDateEndFilter = DateTime.MinValue;
 
 		/// <summary>
-		/// Nothing shown here ever sets this to true, so Loaded stays false after a Load.
+		/// Set by each load: true when it read rows.
 		/// </summary>
 		protected bool loaded = false;
 		#endregion members
@@ -196,6 +196,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 					// because the collection was just cleared.
 					msgCount++;
 				}
+				this.loaded = msgCount > 0;
 
 				if(msgCount == 0)
 				{
@@ -269,6 +270,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 
 					msgCount++;
 				}
+				this.loaded = msgCount > 0;
 
 				if(msgCount == 0)
 				{
