@@ -386,6 +386,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 			{
 				currentTask						= "Loading User: " + userName;
 
+				userId							= 0;
 				LogonUser						= userName;
 
 				Load();
@@ -447,6 +448,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 
 				currentTask						= "Loading User: " + logonUser;
 
+				userId							= 0;
 				this.logonUser					= logonUser;
 
 				Load();
@@ -1299,9 +1301,12 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 			try
 			{
 				SetPassword(resetPassword, resetPassword);
+				if (messageNumber == 0)
+				{
 					passwordResetFl	= true;
 					messageNumber	= 0;
 					messageCode		= "UI.ContactCenter.ChangePassword.ResetSuccessful";
+				}
 			}
 			catch(Exception exc)
 			{ 

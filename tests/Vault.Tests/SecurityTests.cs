@@ -139,6 +139,8 @@ namespace Vault.Tests
 			User returning = NewUser("First1!", roleId);
 			Assert.True(SignIn(returning.LogonUser, "First1!").IsLoggedIn);
 			User reset = LoadUser(returning.UserId);
+			reset.ResetPassword("");
+			Assert.Equal("Business.Security.User.SetPassword.PasswordNotValid", reset.MessageCode);
 			reset.ResetPassword("Temp1!");
 			Assert.Equal("UI.ContactCenter.ChangePassword.ResetSuccessful", reset.MessageCode);
 			reset.Save();
@@ -232,6 +234,22 @@ namespace Vault.Tests
 			User missing = F.CreateUser();
 			missing.Load(Unique("nobody"), User.AssociatedObjects.None);
 			Assert.Equal("Business.Security.User.Load.UserNotFound", missing.MessageCode);
+		}
+
+		[Fact]
+		public void AUserObjectReusedForAnotherNameSignsInAndLoadsThatUser()
+		{
+			int roleId = NewRole(NewProcess()).RoleId;
+			User alice = NewUser("Alice1!", roleId);
+			User bob = NewUser("Bob1!", roleId);
+			User page = SignIn(alice.LogonUser, "Alice1!");
+
+			page.Login(bob.LogonUser, "Alice1!", "S");
+			Assert.False(page.IsLoggedIn);
+			page.Login(bob.LogonUser, "Bob1!", "S");
+			Assert.Equal(bob.UserId, page.UserId);
+			page.Load(alice.LogonUser, User.AssociatedObjects.None);
+			Assert.Equal(alice.UserId, page.UserId);
 		}
 
 		[Fact]
