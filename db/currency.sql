@@ -245,13 +245,14 @@ LANGUAGE plpgsql STABLE AS $$
 BEGIN
     RETURN QUERY
     SELECT a.adjustmentid, a.adjustmentdt, a.effectivedt, a.points, a.sourcefile, a.expireddt, a.accountid,
-        a.sourcecode, NULL::int4, p.code, a.pointtypeid, a.stmtbatchid, a.transferaccountid, a.importbatchid,
+        a.sourcecode, s.sourceid, p.code, a.pointtypeid, a.stmtbatchid, a.transferaccountid, a.importbatchid,
         a.merchantcode, NULL::int4, a.accounthistoryid, a.customerid, h.comment::varchar, t.code::varchar,
         t.name::varchar
     FROM adjustment a
     JOIN pointtype p ON p.pointtypeid = a.pointtypeid
     LEFT JOIN accounthistory h ON h.accounthistoryid = a.accounthistoryid
     LEFT JOIN accounthistorytype t ON t.accounthistorytypeid = h.accounthistorytypeid
+    LEFT JOIN source s ON lower(s.code) = lower(a.sourcecode)
     WHERE (adjustmentrows.adjustmentid IS NULL OR a.adjustmentid = adjustmentrows.adjustmentid)
       AND (adjustmentrows.accountid IS NULL OR a.accountid = adjustmentrows.accountid)
       AND (adjustmentrows.startdate IS NULL OR a.adjustmentdt >= adjustmentrows.startdate)

@@ -447,10 +447,11 @@ CREATE FUNCTION accounthistoryrows(accounthistoryid int4, accountid int4, custom
     enddate timestamp, followuponly boolean, displayonly boolean, programurn varchar)
 RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
     SELECT h.accounthistoryid, h.historydt, h.accountid, h.customerid, h.logonuser, h.followupfl, h.comment,
-           h.importbatchid, NULL::int4, h.sourcecd, NULL::varchar, t.accounthistorytypeid, t.code, t.name,
+           h.importbatchid, s.sourceid, h.sourcecd, s.descr, t.accounthistorytypeid, t.code, t.name,
            h.exportbatchid, a.externalaccount::varchar, h.parentaccounthistoryid
     FROM accounthistory h JOIN accounthistorytype t ON t.accounthistorytypeid = h.accounthistorytypeid
     LEFT JOIN account a ON a.accountid = h.accountid
+    LEFT JOIN source s ON lower(s.code) = lower(h.sourcecd)
     WHERE ($1 IS NULL OR h.accounthistoryid = $1)
       AND ($2 IS NULL OR h.accountid = $2)
       AND ($3 IS NULL OR h.customerid = $3)

@@ -538,7 +538,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				accountHistoryTypeId = accessor.RunSPReturnNumber(SP_SAVENEWNAME, ACCOUNTHISTORYTYPEIDPARAM, ref parameters, ref conn, ref trans);
 
 				// A validation failure has already returned earlier, so this only skips the
-				// success message when messageNumber was left nonzero before the call.
+				// success message when a caller of Save(ref conn, ref trans) left messageNumber nonzero.
 				if (messageNumber == 0)
 				{
 					this.messageText = "Account History Type Record: " + this.accountHistoryTypeId.ToString() + " was " + "inserted successfully.";
@@ -1238,6 +1238,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 		public virtual void Save()
 		{
 			string callDescr = "";
+			messageNumber = 0;
+			messageText = "";
+			messageCode = "";
+			messageParams.Clear();
 
 			try
 			{

@@ -314,8 +314,11 @@ namespace Vault.Tests
 
 			loaded.Points = 150m;
 			loaded.LogonUser = staff;
+			loaded.SourceCode = "C";
 			loaded.Save();
 			Assert.EndsWith("AdjustmentUpdateSuccessful", loaded.MessageCode);
+			loaded.Load(saved.AdjustmentID);
+			Assert.True(loaded.SourceId > 0);
 			NewAdjustment(accountId, -20m, new DateTime(2024, 3, 2), staff);
 
 			Account account = MembershipFactory.CurrentFactory.CreateAccount(accountId);

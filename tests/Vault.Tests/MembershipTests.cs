@@ -346,6 +346,8 @@ namespace Vault.Tests
 			Assert.Equal("Enrolled", loaded.AccountHistoryTypeCode);
 			Assert.Equal(accountId, loaded.AccountId);
 			Assert.Equal("C", loaded.SourceCode);
+			Assert.True(loaded.SourceId > 0);
+			Assert.Equal("Placed by the member on the customer web site", loaded.SourceDescription);
 			Assert.True(loaded.FollowUp);
 			Assert.Equal(0, loaded.CustomerId);
 			Assert.StartsWith("A", loaded.AccountNumber);
@@ -487,6 +489,9 @@ namespace Vault.Tests
 			AccountHistoryType unknown = F.CreateAccountHistoryType();
 			unknown.Load(Unique("NoSuch"));
 			Assert.Equal("Business.Membership.AccountHistoryType.Load.AccountHistoryTypeNotFound", unknown.MessageCode);
+			unknown.Name = "Named after a failed load";
+			unknown.Save();
+			Assert.Equal(0, unknown.MessageNumber);
 		}
 
 		[Fact]
