@@ -309,12 +309,12 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 CREATE FUNCTION savenewcustomer(firstname varchar, lastname varchar, createby varchar, pin varchar,
-    parentaccountid int4, isactiveauthorizeduser boolean, OUT customerid int4)
+    parentaccountid int4, isactiveauthorizeduser boolean, accountid int4, OUT customerid int4)
 LANGUAGE sql AS $$
-    INSERT INTO customer (firstname, lastname, createby, pin, parentaccountid, isactiveauthorizeduser)
+    INSERT INTO customer (firstname, lastname, createby, pin, parentaccountid, isactiveauthorizeduser, accountid)
     VALUES (savenewcustomer.firstname, savenewcustomer.lastname, savenewcustomer.createby,
         nullif(savenewcustomer.pin, ''), nullif(savenewcustomer.parentaccountid, 0),
-        savenewcustomer.isactiveauthorizeduser)
+        savenewcustomer.isactiveauthorizeduser, savenewcustomer.accountid)
     RETURNING customer.customerid
 $$;
 
@@ -391,10 +391,11 @@ $$;
 -- ---- Sign-in -----------------------------------------------------------------------------------
 
 -- Status of a sign-in: 0 signed in, 1 unknown user name, 2 wrong password, 3 suspended,
--- 4 unknown customer id, 8 authorized user not active, 9 account cancelled (its status forfeits
--- the points), 10 account inactive (its status keeps the customer off the web site). A wrong
--- password counts a failed login; reaching the failed logins allowed suspends the customer. Every
--- attempt is written to the access history.
+-- 4 unknown customer id, 5 user name of more than one customer of the program, 7 authorized user
+-- of an account whose terms and conditions are not accepted, 8 authorized user not active,
+-- 9 account cancelled (its status forfeits the points), 10 account inactive (its status keeps the
+-- customer off the web site). A wrong password counts a failed login; reaching the failed logins
+-- allowed suspends the customer. Every attempt is written to the access history.
 CREATE FUNCTION loginattempt(c customer, enteredusername varchar, enteredpassword varchar, checkpassword boolean,
     maxfailedlogins int4, enteredsourcecode varchar, OUT accesshistoryid int4, OUT status int4, OUT returnstatus int4)
 LANGUAGE plpgsql AS $$
@@ -406,6 +407,11 @@ BEGIN
     WHERE a.accountid = c.accountid;
     IF c.customerid IS NULL THEN
         status := CASE WHEN checkpassword THEN 1 ELSE 4 END;
+    ELSIF checkpassword AND EXISTS (SELECT 1 FROM customer x JOIN accountsegmentvalue s ON s.accountid = x.accountid
+            JOIN programsegmentvalue p ON p.segmentvalueid = s.segmentvalueid
+            WHERE lower(x.username) = lower(enteredusername) AND x.customerid <> c.customerid
+              AND accountinprogram(c.accountid, p.programurn)) THEN
+        status := 5;
     ELSIF c.suspendedfl THEN
         status := 3;
     ELSIF checkpassword AND c.password IS DISTINCT FROM enteredpassword THEN
@@ -415,6 +421,9 @@ BEGIN
         RETURNING CASE WHEN suspendedfl THEN 3 ELSE 2 END INTO status;
     ELSIF c.parentaccountid IS NOT NULL AND NOT c.isactiveauthorizeduser THEN
         status := 8;
+    ELSIF c.parentaccountid IS NOT NULL
+          AND NOT (SELECT a.accepttermsconditionsfl FROM account a WHERE a.accountid = c.accountid) THEN
+        status := 7;
     ELSIF st.forfeitpointsfl THEN
         status := 9;
     ELSIF NOT st.customerwebaccessiblefl THEN

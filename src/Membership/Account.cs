@@ -1421,11 +1421,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				parameters = new ArrayList();
 
                 // If AccountID is zero check for CustomerID
-                if (!IsValidAccountId())
+                if (accountId == 0)
                 {
                     // With no account id set, the id of the current customer's account is used.
-                    // IsValidAccountId also sets messageNumber 100 and its message text as a side
-                    // effect, and a successful load leaves them in place.
                     accountId = currentCustomer.AccountId;
                 }
 			
@@ -2925,7 +2923,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				if(currentCustomer.AccountId == 0)  currentCustomer.AccountId = accountId;
 				currentCustomer.SourceCode = sourceCode;
 				currentCustomer.LogonUser = logonUser;
-				currentCustomer.Save(ref conn, ref trans);
+				if(currentCustomer.Loaded)  currentCustomer.Save(ref conn, ref trans);
 				if(currentCustomer.MessageNumber != 0)
 				{
 					messageNumber = 1000;
@@ -2939,7 +2937,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				if(primaryCustomer.AccountId == 0)  primaryCustomer.AccountId = accountId;
 				primaryCustomer.SourceCode = sourceCode;
 				primaryCustomer.LogonUser = logonUser;
-				primaryCustomer.Save(ref conn,ref trans);
+				if(primaryCustomer.Loaded)  primaryCustomer.Save(ref conn,ref trans);
 				if(primaryCustomer.MessageNumber != 0)
 				{
 					messageNumber = 1000;

@@ -440,6 +440,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 					this.Addresses.Filter.Add(1, customerId);
 					this.Addresses.Load();
 					this.GiftCodes.Filter.Add(1, customerId);
+					this.GiftCodes.Load();
 					commit = true;
 				}//eof if
 			}catch (VaultException vex) {
@@ -709,7 +710,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 
 			appConfig = AppConfig.GetInstance();
 			errorWhere = "Loading App config";
-			maxLoginAttempts = Convert.ToInt32(appConfig.GetProgramVariable("UserFailedLogonsAllowed"));
+			maxLoginAttempts = Convert.ToInt32(appConfig.GetProgramVariable("CustomerFailedLogonsAllowed"));
 
 			var currentProgramUrn = System.Web.HttpContext.Current.Session.Contents["CurrentProgramUrn"].ToString();
 			// If database ConnectionString name different than from ConnectionStringKey, then need to call below method to
@@ -1619,6 +1620,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 					"@ParentAccountID", i, dir, this.parentAccountID, 4));
 				parameters.Add(new SqlAccessor.Parameter(
 					"@IsActiveAuthorizedUser", b, dir, this.isActiveAuthorizedUser, 1));
+				parameters.Add(new SqlAccessor.Parameter(
+					"@AccountID", i, dir, this.accountId, 4));
 			}catch (Exception ex) {
 				throw new VaultException(ex, "", errorWhere, true, false);
 			}//eof try-catch
@@ -2381,6 +2384,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 					this.messageParams = accthis.MessageParams;
 				}else {
 					this.suspendedFlag = false;
+					this.failedLogins = 0;
 				}//eof if-else
 
 				ProcessLoginAttempt(true, sourceCode, ref conn, ref trans);

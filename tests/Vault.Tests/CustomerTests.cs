@@ -111,8 +111,6 @@ namespace Vault.Tests
 			Assert.Equal("The User Name or Password is not valid", visitor.MessageText);
 			Assert.False(visitor.IsLoggedIn);
 			visitor.Login(saved.UserName, "wrong", "W");
-			Assert.Equal(100, visitor.MessageNumber);
-			visitor.Login(saved.UserName, "wrong", "W");
 			Assert.Equal(2001, visitor.MessageNumber);
 			Assert.Equal("The User has been suspended", visitor.MessageText);
 			visitor.Login(saved.UserName, Password, "W");
@@ -120,11 +118,13 @@ namespace Vault.Tests
 
 			saved.Load(saved.CustomerId);
 			Assert.True(saved.SuspendedFlag);
-			Assert.Equal(3, saved.FailedLogins);
+			Assert.Equal(2, saved.FailedLogins);
 			saved.LogonUser = "tester";
 			saved.Unlock("W");
 			Assert.Equal(0, saved.MessageNumber);
 			Assert.False(saved.SuspendedFlag);
+			saved.Save();
+			Assert.Equal(0, SqlInt("SELECT failedlogins FROM customer WHERE customerid = @p0", saved.CustomerId));
 
 			visitor.Login(saved.UserName, Password, "W");
 			Assert.Equal(0, visitor.MessageNumber);
@@ -134,11 +134,17 @@ namespace Vault.Tests
 		[Fact]
 		public void SignInNeedsAUserOfTheSessionsProgram()
 		{
-			Customer saved = NewCustomer(NewAccount(NewProgram(out string urn)));
+			Account account = NewAccount(NewProgram(out string urn));
+			Customer saved = NewCustomer(account);
 			Customer visitor = Factory.CurrentFactory.CreateCustomer();
 
 			visitor.Login(Unique("nobody"), Password, "W");
 			Assert.Equal(100, visitor.MessageNumber);
+			Customer twin = NewCustomer(account);
+			twin.UserName = saved.UserName;
+			twin.Save();
+			visitor.Login(saved.UserName, Password, "W");
+			Assert.Equal(3000, visitor.MessageNumber);
 
 			NewProgram(out string otherUrn);
 			visitor.Login(saved.UserName, Password, "W");
@@ -196,6 +202,9 @@ namespace Vault.Tests
 
 			user.ActivateAuthorizedUser();
 			Assert.Equal(0, user.MessageNumber);
+			visitor.Login(userName, Password, "W");
+			Assert.Equal(5000, visitor.MessageNumber);
+			account.AcceptTermsAndConditions();
 			visitor.Login(userName, Password, "W");
 			Assert.Equal(0, visitor.MessageNumber);
 			Assert.True(visitor.IsActiveAuthorizedUser);
@@ -385,6 +394,9 @@ namespace Vault.Tests
 			customer.GiftCodes.Add(redeemed);
 			Assert.True(customer.UpdateChangedGiftCodes());
 			Assert.Equal("Redeemed", Sql("SELECT status FROM giftcode WHERE giftcode = @p0", code));
+			Customer loaded = Factory.CurrentFactory.CreateCustomer();
+			loaded.Load(customer.CustomerId);
+			Assert.Single(loaded.GiftCodes);
 		}
 
 		[Fact]
@@ -619,6 +631,33 @@ namespace Vault.Tests
 			Assert.NotEqual(DateTime.MinValue, loaded.ActiveDate);
 			Assert.Equal(3L, Sql("SELECT count(*) FROM accounthistory h JOIN accounthistorytype t USING (accounthistorytypeid) WHERE h.accountid = "
 				+ "@p0 AND t.code IN ('AccountLocked', 'AccountUnLocked', 'RequestActivateFromWeb')", account.AccountId));
+		}
+
+		[Fact]
+		public void EnrolmentAndLockingLeaveOneCustomerThroughWhomTheAccountLoads()
+		{
+			int programValueId = NewProgram(out string urn);
+			Account account = NewAccount(programValueId);
+			FillAccount(account, programValueId);
+			Account loaded = Factory.CurrentFactory.CreateAccount();
+			loaded.Load(account.AccountId);
+			loaded.LogonUser = "tester";
+			loaded.SourceCode = "W";
+			loaded.Lock();
+			Assert.Equal(0, loaded.MessageNumber);
+			Assert.Equal(1L, Sql("SELECT count(*) FROM customer WHERE accountid = @p0", account.AccountId));
+
+			Account byCustomer = Factory.CurrentFactory.CreateAccount();
+			byCustomer.CurrentCustomer.AccountId = account.AccountId;
+			byCustomer.Load();
+			Assert.Equal(0, byCustomer.MessageNumber);
+
+			Customer user = Factory.CurrentFactory.CreateCustomer();
+			user.AccountId = account.AccountId;
+			user.LastName = Unique("Kim");
+			user.Save();
+			user.Load(user.CustomerId);
+			Assert.Equal(0, user.MessageNumber);
 		}
 
 		[Fact]
