@@ -1304,7 +1304,6 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 				if (messageNumber == 0)
 				{
 					passwordResetFl	= true;
-					messageNumber	= 0;
 					messageCode		= "UI.ContactCenter.ChangePassword.ResetSuccessful";
 				}
 			}
