@@ -225,7 +225,7 @@ CREATE FUNCTION getawardlistall() RETURNS SETOF awardrow LANGUAGE sql STABLE AS 
     SELECT * FROM awardsearch()
 $$;
 
-CREATE FUNCTION getawardlistbyaccount(accountid int4 DEFAULT NULL, categoryid int4 DEFAULT NULL, minpoints int4 DEFAULT NULL,
+CREATE FUNCTION getawardlistbyaccount(accountid int4, categoryid int4 DEFAULT NULL, minpoints int4 DEFAULT NULL,
     maxpoints int4 DEFAULT NULL, keywords varchar DEFAULT NULL, onhandstatusfl boolean DEFAULT NULL,
     includecustomerwebrewards boolean DEFAULT NULL, includeservicecenterrewards boolean DEFAULT NULL)
 RETURNS SETOF awardrow LANGUAGE sql STABLE AS $$
@@ -233,7 +233,7 @@ RETURNS SETOF awardrow LANGUAGE sql STABLE AS $$
         onhandstatusfl => $6, includecustomerwebrewards => $7, includeservicecenterrewards => $8)
 $$;
 
-CREATE FUNCTION getawardlistbyaccountandusername(accountid int4 DEFAULT NULL, username varchar DEFAULT NULL, categoryid int4 DEFAULT NULL,
+CREATE FUNCTION getawardlistbyaccountandusername(accountid int4, username varchar, categoryid int4 DEFAULT NULL,
     minpoints int4 DEFAULT NULL, maxpoints int4 DEFAULT NULL, keywords varchar DEFAULT NULL,
     onhandstatusfl boolean DEFAULT NULL, includecustomerwebrewards boolean DEFAULT NULL,
     includeservicecenterrewards boolean DEFAULT NULL)
@@ -254,7 +254,7 @@ CREATE FUNCTION getawardlistbysegmentvalue(segmentvalueid int4) RETURNS SETOF aw
     SELECT * FROM awardsearch(segmentvalueid => $1)
 $$;
 
-CREATE FUNCTION getawardlistbysegmentvalueandusername(segmentvalueid int4 DEFAULT NULL, username varchar DEFAULT NULL)
+CREATE FUNCTION getawardlistbysegmentvalueandusername(segmentvalueid int4, username varchar)
 RETURNS SETOF awardrow LANGUAGE sql STABLE AS $$
     SELECT * FROM awardsearch(segmentvalueid => $1, username => $2)
 $$;
@@ -270,12 +270,12 @@ RETURNS SETOF awardrow LANGUAGE sql STABLE AS $$
     SELECT * FROM awardsearch(segmentvalueid => $1, productcd => $2)
 $$;
 
-CREATE FUNCTION getawardlistbysegmentvalueandrewardtype(segmentvalueid int4 DEFAULT NULL, rewardtype varchar DEFAULT NULL)
+CREATE FUNCTION getawardlistbysegmentvalueandrewardtype(segmentvalueid int4, rewardtype varchar)
 RETURNS SETOF awardrow LANGUAGE sql STABLE AS $$
     SELECT * FROM awardsearch(segmentvalueid => $1, rewardtype => $2)
 $$;
 
-CREATE FUNCTION getawardlistbysegmentvaluecode("segmentvaluecode " varchar DEFAULT NULL, "programurn " varchar DEFAULT NULL,
+CREATE FUNCTION getawardlistbysegmentvaluecode("segmentvaluecode " varchar, "programurn " varchar DEFAULT NULL,
     categoryid int4 DEFAULT NULL, minpoints int4 DEFAULT NULL, maxpoints int4 DEFAULT NULL, keywords varchar DEFAULT NULL,
     onhandstatusfl boolean DEFAULT NULL, includecustomerwebrewards boolean DEFAULT NULL,
     includeservicecenterrewards boolean DEFAULT NULL)

@@ -271,8 +271,8 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM adjustmentrows(NULL, getadjustmentlistbyaccount.accountid, NULL, NULL)
 $$;
 
-CREATE FUNCTION getadjustmentlistbyaccountdaterange(accountid int4 DEFAULT NULL, adjuststartdate timestamp DEFAULT NULL,
-    adjustenddate timestamp DEFAULT NULL) RETURNS SETOF adjustmentrow
+CREATE FUNCTION getadjustmentlistbyaccountdaterange(accountid int4, adjuststartdate timestamp,
+    adjustenddate timestamp) RETURNS SETOF adjustmentrow
 LANGUAGE sql STABLE AS $$
     SELECT * FROM adjustmentrows(NULL, getadjustmentlistbyaccountdaterange.accountid,
         getadjustmentlistbyaccountdaterange.adjuststartdate, getadjustmentlistbyaccountdaterange.adjustenddate)

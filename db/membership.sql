@@ -117,7 +117,7 @@ $$;
 
 -- Segments by extended criteria: each criterion that is given is a part of the code, name or
 -- description.
-CREATE FUNCTION getsegmentsbyextendedcriteria(code varchar DEFAULT NULL, name varchar DEFAULT NULL, descr varchar DEFAULT NULL)
+CREATE FUNCTION getsegmentsbyextendedcriteria(code varchar, name varchar, descr varchar)
 RETURNS SETOF segmentrow LANGUAGE sql STABLE AS $$
     SELECT * FROM segmentrow r
     WHERE r.code ILIKE '%' || coalesce(getsegmentsbyextendedcriteria.code, '') || '%'
@@ -197,7 +197,7 @@ CREATE FUNCTION getsegmentvaluelistbyreward(rewardid int4) RETURNS SETOF segment
 $$;
 
 -- The values of an account; with a program, only the values the program has.
-CREATE FUNCTION getsegmentvaluelistbyaccount(accountid int4 DEFAULT NULL, programurn varchar DEFAULT NULL)
+CREATE FUNCTION getsegmentvaluelistbyaccount(accountid int4, programurn varchar DEFAULT NULL)
 RETURNS SETOF segmentvaluerow LANGUAGE sql STABLE AS $$
     SELECT r.* FROM segmentvaluerow r JOIN accountsegmentvalue a ON a.segmentvalueid = r.segmentvalueid
     WHERE a.accountid = getsegmentvaluelistbyaccount.accountid
@@ -208,7 +208,7 @@ $$;
 
 -- The values of an account whose segments are (or are not) account segments, that is not reward
 -- segments.
-CREATE FUNCTION getsegmentvaluelistbyaccountandisaccountsegment(accountid int4 DEFAULT NULL, isaccountsegment boolean DEFAULT NULL)
+CREATE FUNCTION getsegmentvaluelistbyaccountandisaccountsegment(accountid int4, isaccountsegment boolean)
 RETURNS SETOF segmentvaluerow LANGUAGE sql STABLE AS $$
     SELECT r.* FROM segmentvaluerow r JOIN accountsegmentvalue a ON a.segmentvalueid = r.segmentvalueid
     WHERE a.accountid = getsegmentvaluelistbyaccountandisaccountsegment.accountid
@@ -216,7 +216,7 @@ RETURNS SETOF segmentvaluerow LANGUAGE sql STABLE AS $$
     ORDER BY r.name
 $$;
 
-CREATE FUNCTION getsegmentvaluelistbyaccountandisgroupsegment(accountid int4 DEFAULT NULL, isgroupsegment boolean DEFAULT NULL)
+CREATE FUNCTION getsegmentvaluelistbyaccountandisgroupsegment(accountid int4, isgroupsegment boolean)
 RETURNS SETOF segmentvaluerow LANGUAGE sql STABLE AS $$
     SELECT r.* FROM segmentvaluerow r JOIN accountsegmentvalue a ON a.segmentvalueid = r.segmentvalueid
     JOIN segment s ON s.segmentid = r.segmentid
@@ -242,7 +242,7 @@ $$;
 
 -- Extended criteria: the segment's code when given, and parts of the value's name, code and
 -- description.
-CREATE FUNCTION getsegmentvaluesbyextendedcriteria(segmentcode varchar DEFAULT NULL, name varchar DEFAULT NULL, code varchar DEFAULT NULL, description varchar DEFAULT NULL)
+CREATE FUNCTION getsegmentvaluesbyextendedcriteria(segmentcode varchar, name varchar, code varchar, description varchar)
 RETURNS SETOF segmentvaluerow LANGUAGE sql STABLE AS $$
     SELECT * FROM segmentvaluerow r
     WHERE (coalesce(getsegmentvaluesbyextendedcriteria.segmentcode, '') = ''
@@ -253,7 +253,7 @@ RETURNS SETOF segmentvaluerow LANGUAGE sql STABLE AS $$
     ORDER BY r.segmentname, r.name
 $$;
 
-CREATE FUNCTION getsegmentvaluelistbyprogramurnandanonymousfl(programurn varchar DEFAULT NULL, anonymousfl boolean DEFAULT NULL)
+CREATE FUNCTION getsegmentvaluelistbyprogramurnandanonymousfl(programurn varchar, anonymousfl boolean)
 RETURNS SETOF segmentvaluerow LANGUAGE sql STABLE AS $$
     SELECT r.* FROM segmentvaluerow r JOIN programsegmentvalue p ON p.segmentvalueid = r.segmentvalueid
     WHERE upper(p.programurn) = upper(getsegmentvaluelistbyprogramurnandanonymousfl.programurn)
@@ -354,7 +354,7 @@ CREATE FUNCTION getaccounthistorytypelist() RETURNS SETOF accounthistorytyperow 
 $$;
 
 -- By code; the client code names the program's client, and every type here is the one client's.
-CREATE FUNCTION getaccounthistorytypelistbycode(code varchar DEFAULT NULL, clientcode varchar DEFAULT NULL)
+CREATE FUNCTION getaccounthistorytypelistbycode(code varchar, clientcode varchar DEFAULT NULL)
 RETURNS SETOF accounthistorytyperow LANGUAGE sql STABLE AS $$
     SELECT * FROM accounthistorytyperow r WHERE upper(r.code) = upper(getaccounthistorytypelistbycode.code)
 $$;
@@ -387,19 +387,19 @@ LANGUAGE sql STABLE AS $$
     ORDER BY r.name
 $$;
 
-CREATE FUNCTION getaccounthistorytypelistbyuseraccounthistoryshowflag(userid int4 DEFAULT NULL) RETURNS SETOF accounthistorytyperow
+CREATE FUNCTION getaccounthistorytypelistbyuseraccounthistoryshowflag(userid int4) RETURNS SETOF accounthistorytyperow
 LANGUAGE sql STABLE AS $$ SELECT * FROM accounthistorytypesofuser($1, 'accounthistoryshowfl') $$;
 
-CREATE FUNCTION getaccounthistorytypelistbyuseradjustmentselectflag(userid int4 DEFAULT NULL) RETURNS SETOF accounthistorytyperow
+CREATE FUNCTION getaccounthistorytypelistbyuseradjustmentselectflag(userid int4) RETURNS SETOF accounthistorytyperow
 LANGUAGE sql STABLE AS $$ SELECT * FROM accounthistorytypesofuser($1, 'adjustmentselectfl') $$;
 
-CREATE FUNCTION getaccounthistorytypelistbyuserdispositionselectflag(userid int4 DEFAULT NULL) RETURNS SETOF accounthistorytyperow
+CREATE FUNCTION getaccounthistorytypelistbyuserdispositionselectflag(userid int4) RETURNS SETOF accounthistorytyperow
 LANGUAGE sql STABLE AS $$ SELECT * FROM accounthistorytypesofuser($1, 'dispositionselectfl') $$;
 
-CREATE FUNCTION getaccounthistorytypelistbyuserfollowupeventselectflag(userid int4 DEFAULT NULL) RETURNS SETOF accounthistorytyperow
+CREATE FUNCTION getaccounthistorytypelistbyuserfollowupeventselectflag(userid int4) RETURNS SETOF accounthistorytyperow
 LANGUAGE sql STABLE AS $$ SELECT * FROM accounthistorytypesofuser($1, 'followupeventselectfl') $$;
 
-CREATE FUNCTION getaccounthistorytypelistbyuserfollowupshowflag(userid int4 DEFAULT NULL) RETURNS SETOF accounthistorytyperow
+CREATE FUNCTION getaccounthistorytypelistbyuserfollowupshowflag(userid int4) RETURNS SETOF accounthistorytyperow
 LANGUAGE sql STABLE AS $$ SELECT * FROM accounthistorytypesofuser($1, 'followupshowfl') $$;
 
 -- ---- Account history ----------------------------------------------------------------------------
@@ -471,32 +471,32 @@ CREATE FUNCTION getaccounthistorylistall(followuponly boolean) RETURNS SETOF acc
     SELECT * FROM accounthistoryrows(NULL, NULL, NULL, NULL, NULL, $1, NULL, NULL)
 $$;
 
-CREATE FUNCTION getaccounthistorylistbycustomer(customerid int4, followuponly boolean DEFAULT NULL)
+CREATE FUNCTION getaccounthistorylistbycustomer(customerid int4, followuponly boolean)
 RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
     SELECT * FROM accounthistoryrows(NULL, NULL, $1, NULL, NULL, $2, NULL, NULL)
 $$;
 
-CREATE FUNCTION getaccounthistorylistbycustomerdaterange(customerid int4 DEFAULT NULL, historydatestart timestamp DEFAULT NULL,
-    historydateend timestamp DEFAULT NULL, followuponly boolean DEFAULT NULL) RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
+CREATE FUNCTION getaccounthistorylistbycustomerdaterange(customerid int4, historydatestart timestamp,
+    historydateend timestamp, followuponly boolean) RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
     SELECT * FROM accounthistoryrows(NULL, NULL, $1, $2, $3, $4, NULL, NULL)
 $$;
 
-CREATE FUNCTION getaccounthistorylistbyaccount(accountid int4, followuponly boolean DEFAULT NULL)
+CREATE FUNCTION getaccounthistorylistbyaccount(accountid int4, followuponly boolean)
 RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
     SELECT * FROM accounthistoryrows(NULL, $1, NULL, NULL, NULL, $2, NULL, NULL)
 $$;
 
-CREATE FUNCTION getaccounthistorylistbyaccountdaterange(accountid int4, historydatestart timestamp DEFAULT NULL,
-    historydateend timestamp DEFAULT NULL, followuponly boolean DEFAULT NULL) RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
+CREATE FUNCTION getaccounthistorylistbyaccountdaterange(accountid int4, historydatestart timestamp,
+    historydateend timestamp, followuponly boolean) RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
     SELECT * FROM accounthistoryrows(NULL, $1, NULL, $2, $3, $4, NULL, NULL)
 $$;
 
-CREATE FUNCTION getaccounthistorylistbydisplayoncustomerwebflag(accountid int4 DEFAULT NULL, displayoncustomerwebfl boolean DEFAULT NULL)
+CREATE FUNCTION getaccounthistorylistbydisplayoncustomerwebflag(accountid int4, displayoncustomerwebfl boolean)
 RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
     SELECT * FROM accounthistoryrows(NULL, $1, NULL, NULL, NULL, NULL, $2, NULL)
 $$;
 
-CREATE FUNCTION getaccounthistorylistbyprogram(followuponly boolean DEFAULT NULL, programurn varchar DEFAULT NULL)
+CREATE FUNCTION getaccounthistorylistbyprogram(followuponly boolean, programurn varchar)
 RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
     SELECT * FROM accounthistoryrows(NULL, NULL, NULL, NULL, NULL, $1, NULL, $2)
 $$;
@@ -734,7 +734,7 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM pointbankaccountrows($1, NULL)
 $$;
 
-CREATE FUNCTION getpointbankaccountlistbyaccountidandprimaryfl(accountid int4 DEFAULT NULL, primaryfl boolean DEFAULT NULL)
+CREATE FUNCTION getpointbankaccountlistbyaccountidandprimaryfl(accountid int4, primaryfl boolean)
 RETURNS SETOF pointbankaccountrow LANGUAGE sql STABLE AS $$
     SELECT * FROM pointbankaccountrows($1, $2)
 $$;

@@ -230,7 +230,7 @@ CREATE FUNCTION getorderlistbyaccount(accountid int4) RETURNS SETOF orders LANGU
     SELECT * FROM orders o WHERE o.accountid = $1 ORDER BY o.orderdt DESC, o.orderid DESC
 $$;
 
-CREATE FUNCTION getorderlistbyaccountdaterange(accountid int4 DEFAULT NULL, startdate timestamp DEFAULT NULL, enddate timestamp DEFAULT NULL)
+CREATE FUNCTION getorderlistbyaccountdaterange(accountid int4, startdate timestamp, enddate timestamp)
 RETURNS SETOF orders LANGUAGE sql STABLE AS $$
     SELECT * FROM orders o WHERE o.accountid = $1 AND o.orderdt >= $2 AND o.orderdt <= $3
     ORDER BY o.orderdt DESC, o.orderid DESC
@@ -373,7 +373,7 @@ CREATE FUNCTION getorderdetaillistbyaccount(accountid int4) RETURNS SETOF orderd
     SELECT * FROM orderdetailrows(NULL, NULL, $1, NULL, NULL, NULL)
 $$;
 
-CREATE FUNCTION getorderdetaillistbyaccountdaterange(accountid int4 DEFAULT NULL, startdate timestamp DEFAULT NULL, enddate timestamp DEFAULT NULL)
+CREATE FUNCTION getorderdetaillistbyaccountdaterange(accountid int4, startdate timestamp, enddate timestamp)
 RETURNS SETOF orderdetailrow LANGUAGE sql STABLE AS $$
     SELECT * FROM orderdetailrows(NULL, NULL, $1, $2, $3, NULL)
 $$;

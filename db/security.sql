@@ -124,7 +124,7 @@ LANGUAGE sql STABLE AS $$
     ORDER BY v.lastname, v.firstname, v.userid
 $$;
 
-CREATE FUNCTION getuserlistbynotinrole(roleid int4 DEFAULT NULL) RETURNS SETOF vaultuserrow
+CREATE FUNCTION getuserlistbynotinrole(roleid int4) RETURNS SETOF vaultuserrow
 LANGUAGE sql STABLE AS $$
     SELECT * FROM vaultuserrow v
     WHERE NOT EXISTS (SELECT 1 FROM userrole ur WHERE ur.userid = v.userid AND ur.roleid = getuserlistbynotinrole.roleid)
@@ -246,7 +246,7 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM role r WHERE r.code = getrolelistbycode.code ORDER BY r.name, r.roleid
 $$;
 
-CREATE FUNCTION getrolelistbynotincode(code varchar DEFAULT NULL) RETURNS SETOF role
+CREATE FUNCTION getrolelistbynotincode(code varchar) RETURNS SETOF role
 LANGUAGE sql STABLE AS $$
     SELECT * FROM role r WHERE r.code <> getrolelistbynotincode.code ORDER BY r.name, r.roleid
 $$;

@@ -100,7 +100,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 -- The setting types of the setting with the code, for the program.
-CREATE FUNCTION getsettingtypesbysettingcodeandprogramurn(settingcode varchar DEFAULT NULL, programurn varchar DEFAULT NULL) RETURNS SETOF settingtyperow
+CREATE FUNCTION getsettingtypesbysettingcodeandprogramurn(settingcode varchar, programurn varchar) RETURNS SETOF settingtyperow
 LANGUAGE sql STABLE AS $$
     SELECT r.* FROM settingtyperow r JOIN setting s ON s.settingid = r.settingid
     WHERE s.code = getsettingtypesbysettingcodeandprogramurn.settingcode
@@ -279,7 +279,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 -- The bulletins created from the view date through the last view date.
-CREATE FUNCTION getbulletinlistbydatecriteria(viewdate timestamp DEFAULT NULL, lastviewdate timestamp DEFAULT NULL) RETURNS SETOF bulletinrow
+CREATE FUNCTION getbulletinlistbydatecriteria(viewdate timestamp, lastviewdate timestamp) RETURNS SETOF bulletinrow
 LANGUAGE sql STABLE AS $$
     SELECT * FROM bulletinrow r
     WHERE r.createddt >= getbulletinlistbydatecriteria.viewdate AND r.createddt <= getbulletinlistbydatecriteria.lastviewdate

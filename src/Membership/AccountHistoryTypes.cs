@@ -191,8 +191,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
             // Mask 0 is the combination used when no filter is set, so an empty filter loads every
             // type through the list procedure.
             filter.Combinations.Add(SP_GETALLNAME, 0);
-            // The code search takes ClientCode and Code, a mask of 4 | 2 = 6; setting only one of
-            // them selects it too.
+            // The code search needs both ClientCode and Code, a mask of 4 | 2 = 6; setting only
+            // one of them does not make up this combination.
             filter.Combinations.Add(SP_GETBYCODENAME, ( FilterOptions.ClientCode | FilterOptions.Code ));
             filter.Combinations.Add(SP_GETBYROLENAME, FilterOptions.RoleId);
             // Each user search pairs UserId with exactly one flag, for example 1 | 16 = 17 here

@@ -9,8 +9,7 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 	/// Chooses the stored procedure that loads a collection. The collection registers a parameter
 	/// for each filter option and the procedures it can run, each with the combination of options
 	/// (OR-ed bit flags) it takes. A caller sets option values; GetProcedureParameters then picks
-	/// the procedure whose combination is exactly the set options, else the smallest one that holds
-	/// them all, and fills its parameters.
+	/// the procedure whose combination is exactly the set options and fills its parameters.
 	/// </summary>
 	public class VaultFilter : VaultObjectBase
 	{
@@ -74,32 +73,12 @@ namespace Obvifen.PRIVAVEX.Vault.Toolkit
 			}
 
 			/// <summary>
-			/// The procedure registered for exactly these options; else the one whose options hold
-			/// them all, with the fewest options (the first registered on a tie); else null.
+			/// The procedure registered for exactly these options, or null.
 			/// </summary>
 			public virtual string Find(int options)
 			{
-				int exact = this.masks.IndexOf(options);
-				int index = exact;
-				for (int i = 0; exact < 0 && options != 0 && i < this.masks.Count; i++)
-				{
-					int mask = (int)this.masks[i];
-					if ((mask & options) == options && (index < 0 || CountOptions(mask) < CountOptions((int)this.masks[index])))
-					{
-						index = i;
-					}
-				}
+				int index = this.masks.IndexOf(options);
 				return index < 0 ? null : (string)this.procedures[index];
-			}
-
-			private static int CountOptions(int mask)
-			{
-				int count = 0;
-				for (; mask != 0; mask &= mask - 1)
-				{
-					count++;
-				}
-				return count;
 			}
 		}
 

@@ -346,16 +346,11 @@ namespace Vault.Tests
 			byCriteria.Filter.Add(GeneralLedger.FilterOptions.SourceCode, "C");
 			byCriteria.Filter.Add(GeneralLedger.FilterOptions.AccountID, accountId);
 			byCriteria.Load();
-			GeneralLedger byAccount = F.CreateGeneralLedger();
-			byAccount.Filter.Add(GeneralLedger.FilterOptions.AccountID, accountId);
-			byAccount.Load();
 
 			Assert.NotNull(all.FindById(first.GeneralLedgerEntryID));
 			Assert.NotNull(all.FindById(second.GeneralLedgerEntryID));
 			Assert.Equal(second.GeneralLedgerEntryID, byItinerary.Cast<GeneralLedgerEntry>().Single().GeneralLedgerEntryID);
 			Assert.Equal(first.GeneralLedgerEntryID, byCriteria.Cast<GeneralLedgerEntry>().Single().GeneralLedgerEntryID);
-			Assert.Equal(new[] { first.GeneralLedgerEntryID, second.GeneralLedgerEntryID },
-				byAccount.Cast<GeneralLedgerEntry>().Select(e => e.GeneralLedgerEntryID).OrderBy(id => id));
 		}
 
 		[Fact]

@@ -355,10 +355,10 @@ namespace Vault.Tests
 			Assert.Equal(VaultCollectionBase.Messages.DataNotFound, range.MessageNumber);
 			Assert.False(range.Loaded);
 
-			range.Filter.Add(Adjustments.FilterOptions.StartDate, new DateTime(2024, 5, 15));
 			range.Filter.Remove(Adjustments.FilterOptions.EndDate);
 			range.Load();
-			Assert.Equal(30m, Assert.Single(range.Cast<Adjustment>()).Points);
+			Assert.Equal(VaultCollectionBase.Messages.FilterNotValid, range.MessageNumber);
+			Assert.Contains("StartDate", range.MessageText);
 		}
 
 		[Fact]

@@ -143,8 +143,8 @@ namespace Vault.Tests
 			Segments codeOnly = F.CreateSegments();
 			codeOnly.Filter.Add(Segments.FilterOptions.Code, segment.Code);
 			codeOnly.Load();
-			Assert.Single(codeOnly);
-			Assert.Equal(segment.SegmentId, codeOnly[0].SegmentId);
+			Assert.Equal(1000, codeOnly.MessageNumber);
+			Assert.Empty(codeOnly);
 		}
 
 		[Fact]
@@ -295,7 +295,7 @@ namespace Vault.Tests
 			Assert.Equal(1010, signedIn.MessageNumber);
 			Assert.False(signedIn.Loaded);
 
-			SegmentValues accountOnly = LoadSegmentValues(SegmentValues.FilterOptions.AccountId, 1, SegmentValues.FilterOptions.RewardId, 1);
+			SegmentValues accountOnly = LoadSegmentValues(SegmentValues.FilterOptions.AccountId, 1);
 			Assert.Equal(1000, accountOnly.MessageNumber);
 			Assert.Equal("Toolkit.VaultFilter.GetProcedureParameters.NoMatchingCombination", accountOnly.MessageCode);
 		}

@@ -382,6 +382,7 @@ namespace Vault.Tests
 			details.Filter.Add(OrderDetails.FilterOptions.OrderId, first.OrderId);
 			details.Load();
 			Assert.Equal(first.Details[0].OrderDetailId, Assert.Single(details.Cast<OrderDetail>()).OrderDetailId);
+			details.Filter.Clear();
 			details.Filter.Add(OrderDetails.FilterOptions.StartDate, DateTime.Now.AddDays(-1));
 			details.Load();
 			Assert.Equal(1000, details.MessageNumber);

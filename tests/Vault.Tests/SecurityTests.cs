@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Web;
 using Obvifen.PRIVAVEX.Vault.Core.Business;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog;
@@ -325,20 +324,11 @@ namespace Vault.Tests
 			empty.Filter.Add(Users.FilterOptions.RoleId, NewRole().RoleId);
 			empty.Load();
 			Assert.Equal("Business.Security.Users.Load.UserNotFound", empty.MessageCode);
-		}
 
-		[Fact]
-		public void ProcessesLoadByCodeAloneThroughTheExtendedCriteria()
-		{
-			Process process = NewProcess();
-			NewProcess();
-
-			Processes byCode = F.CreateProcesses();
-			byCode.Filter.Add(Processes.FilterOptions.Code, process.Code);
-			byCode.Load();
-
-			Assert.Equal(0, byCode.MessageNumber);
-			Assert.Equal(process.ProcessId, Assert.Single(byCode.Cast<Process>()).ProcessId);
+			Users unknown = F.CreateUsers();
+			unknown.Filter.Add(Users.FilterOptions.NotFilter, true);
+			unknown.Load();
+			Assert.Equal(1000, unknown.MessageNumber);
 		}
 
 		[Fact]

@@ -121,12 +121,11 @@ namespace Vault.Tests
 			Assert.Equal(ids[1], types.SettingValues.FindByCode(typeCode + "G").SettingValueID);
 			Assert.Null(types.FindByCode(typeCode + "X"));
 
-			types.Filter.Add(SettingTypes.FilterOptions.CustomerID, 1);
+			types.Filter.Remove(SettingTypes.FilterOptions.ProgramUrn);
 			types.Load();
 			Assert.Equal(1000, types.MessageNumber);
 			Assert.Equal("Toolkit.VaultFilter.GetProcedureParameters.NoMatchingCombination", types.MessageCode);
 
-			types.Filter.Remove(SettingTypes.FilterOptions.CustomerID);
 			types.Filter.Add(SettingTypes.FilterOptions.ProgramUrn, Unique("urn:none:"));
 			types.Load();
 			Assert.Equal(1010, types.MessageNumber);
@@ -380,7 +379,7 @@ namespace Vault.Tests
 
 			bulletins.Filter.Remove(Bulletins.FilterOptions.ViewDate);
 			bulletins.Load();
-			Assert.Equal(1010, bulletins.MessageNumber);
+			Assert.Equal(1000, bulletins.MessageNumber);
 		}
 
 		[Fact]
