@@ -537,6 +537,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 			catch (VaultException exc)
 			{
 				exc.Handle(exc);
+				throw exc;
 			}
 			catch (Exception ex)
 			{
