@@ -268,10 +268,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 			}
 			catch(VaultException ex)
 			{
-				// Unlike Load() and SetValues, this handler does not rethrow. A VaultException
-				// raised by Load() is handled and then swallowed, so the caller only sees loaded
-				// and the message fields.
+				// Like Load() and SetValues, this handler rethrows a VaultException raised by
+				// Load() after it has been handled.
 				ex.Handle(ex,"");
+				throw;
 			}
 			catch(Exception ex)
 			{
@@ -295,18 +295,20 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 
 				currentOperation = "Loading for script object: "+objectReference.ToString()
 					+ " Section: "+section.ToString();
-				// scriptId is not reset. If an earlier load set a non-zero id, Load() will search
-				// by that id and ignore these values.
+				// scriptId is reset so that Load() searches by these values and not by an id
+				// left over from an earlier load.
+				this.scriptId = 0;
 				this.objectReference = objectReference;
 				this.section = section;
 				Load();
 			}
 			catch(VaultException ex)
 			{
-				// Same swallow as the id overload. A null objectReference or section throws a
+				// Same rethrow as the id overload. A null objectReference or section throws a
 				// NullReferenceException at the ToString calls before any field is assigned, and
 				// that is rethrown wrapped.
 				ex.Handle(ex,"");
+				throw;
 			}
 			catch(Exception ex)
 			{
@@ -328,15 +330,18 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 				this.messageParams.Clear();
 
 				currentOperation = "Loading for script object: "+objectReference.ToString();
+				this.scriptId = 0;
 				this.objectReference = objectReference;
+				this.section = "";
 				Load();
 			}
 			catch(VaultException ex)
 			{
-				// Same swallow as the other overloads. Note that section is not cleared here, so a
-				// section left over from an earlier load will still route Load() to the
-				// object-and-section procedure.
+				// Same rethrow as the other overloads. The section is cleared too, so a section
+				// left over from an earlier load does not route Load() to the object-and-section
+				// procedure.
 				ex.Handle(ex,"");
+				throw;
 			}
 			catch(Exception ex)
 			{

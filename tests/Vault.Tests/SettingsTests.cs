@@ -546,6 +546,8 @@ namespace Vault.Tests
 			script = AdminFactory.CurrentFactory.CreateScript();
 			script.Load(obj, "Footer");
 			Assert.Equal("Bye", script.Text);
+			script.Load(obj);
+			Assert.Equal("Welcome", script.Text);
 
 			script = AdminFactory.CurrentFactory.CreateScript();
 			script.Load(defaultId);
