@@ -522,6 +522,7 @@ namespace Vault.Tests
 			custom("Amount", 1, "DisplaySeq=2;PointsPerCurrencyUnit=80;RequiredFl=true;OnlineDisplayable=false;DefaultValue=25");
 			int messageId = custom("Message", 2, "DisplaySeq=1;ActiveFl=true");
 			custom("Retired", 3, "DisplaySeq=3;ActiveFl=false");
+			custom("Retired too", 4, "DisplaySeq=3;ActiveFl=false");
 
 			RewardCustomAttributes attributes = reward.CustomAttributes;
 

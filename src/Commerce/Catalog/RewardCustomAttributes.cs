@@ -436,6 +436,13 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog {
 
 
 		#region Private Helper methods
+		private class DuplicateKeyComparer : IComparer<int> {
+			public int Compare(int x, int y) {
+				int c = x.CompareTo(y);
+				return c == 0 ? -1 : c;
+			}
+		}
+
 		private RewardCustomAttributeProperties GetRewardCustomAttributeProperties(int customAttributeId) {
 			RewardCustomAttributeProperties rwdProp = 
 				Commerce.Catalog.Factory.CurrentFactory.CreateRewardCustomAttributeProperties();
@@ -492,7 +499,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog {
 				//we could sort below...but that might add to the sorting load on them...this is
 				//very simple!
 				int neg = int.MaxValue;
-				SortedList <int, RewardCustomAttribute> attribsSorted = new SortedList<int,RewardCustomAttribute>();
+				SortedList <int, RewardCustomAttribute> attribsSorted = new SortedList<int,RewardCustomAttribute>(new DuplicateKeyComparer());
 				foreach (RewardCustomAttribute atrb in List) {
 					if (atrb is RewardCustomAttributeDisplay) {
 						RewardCustomAttributeDisplay dAtrib = (RewardCustomAttributeDisplay)atrb;
