@@ -440,6 +440,8 @@ namespace Vault.Tests
 			Offer(NewReward("Flight", 9000, r => r.RewardTypeId = type.RewardTypeId), segmentValueId);
 			RewardTypes types = CatalogFactory.CurrentFactory.CreateRewardTypes(accountId, true);
 			Assert.Single(types);
+			types.Load(0);
+			Assert.True(types.Count >= 1);
 			types = CatalogFactory.CurrentFactory.CreateRewardTypes();
 			types.Load();
 			Assert.True(types.Count >= 1);

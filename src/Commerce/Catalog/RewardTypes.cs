@@ -251,9 +251,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 				// Clearing first drops every other option, so only the account filter decides
 				// which procedure runs.
 				filter.Clear();
-				// An accountId of 0 is still added as a filter value here, unlike the
+				// An accountId of 0 is not added as a filter value here, matching the
 				// AccountIdFilter setter, which removes it.
-				filter.Add(FilterOptions.AccountId, accountId);
+				if(accountId != 0) filter.Add(FilterOptions.AccountId, accountId);
 				Load();
 			}
 			catch(VaultException vex)
@@ -361,7 +361,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog
 			{
 				currentProcedure = "Loading reward types by account";
 				filter.Clear();
-				filter.Add(FilterOptions.AccountId, accountId);
+				if(accountId != 0) filter.Add(FilterOptions.AccountId, accountId);
 				Load();
 			}
 			catch(VaultException vex)
