@@ -452,6 +452,8 @@ namespace Vault.Tests
 			Assert.EndsWith("TransferPoints.NoPointsToTransfer", manager.MessageCode);
 			manager.TransferPoints(from.AccountId, to.AccountId, 0m, "W", staff, 0);
 			Assert.EndsWith("TransferPoints.PointsToTransferNotSpecified", manager.MessageCode);
+			manager.TransferPoints(from.AccountId, to.AccountId, -100m, "W", staff, 0);
+			Assert.EndsWith("TransferPoints.PointsToTransferNotSpecified", manager.MessageCode);
 
 			Sql("UPDATE account SET enrollmentstatuscode = 'X' WHERE accountid = @p0", to.AccountId);
 			manager.TransferPoints(from.AccountId, to.AccountId, 100m, "W", staff, 0);

@@ -274,9 +274,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 					messageParams.Add("#m#ExternalAccount#m#", fromAcct.ExternalAccount);					
 					return;
 				}
-				// Only zero is rejected here; a negative amount passes and would reverse the
-				// direction of both adjustments.
-				if(points == 0)
+				// Zero and negative amounts are rejected here, so both adjustments always run
+				// in the stated direction.
+				if(points <= 0)
 				{
 					messageNumber = 100;
 					messageText = "Please specify the number of points to transfer.";
