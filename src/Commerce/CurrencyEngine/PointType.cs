@@ -610,6 +610,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.CurrencyEngine
 			catch (VaultException exc)
 			{
 				exc.Handle(exc, "");
+				throw exc;
 			}
             catch (Exception exc)
             {
