@@ -1732,6 +1732,15 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                     return;
                 }
 
+                // requested quantity must not exceed what can still be returned
+                if (returnQty > this.ReturnableQuantity)
+                {
+                    messageNumber = 2002;
+                    messageText = "Too many items have already been returned from this Order Line Item.";
+                    messageCode = "Business.Commerce.OrderDetail.IsReturnCountValidForReturn.ReturnCountNotValid";
+                    return;
+                }
+
                 theProcess = "Creating objects";
                 SqlAccessor sqlObject = new SqlAccessor(ConnectionStringKey);
                 int requestID = 0;

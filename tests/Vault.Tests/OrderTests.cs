@@ -216,6 +216,8 @@ namespace Vault.Tests
 			Assert.Equal("Business.Commerce.OrderDetail.IsStatusValidForReturn.StatusNotValid", pending.MessageCode);
 
 			OrderDetail shipped = Ship(PlaceOrder(accountId, MakeReward(returnable: true), 1));
+			shipped.Return(2);
+			Assert.Equal(OrderDetail.Messages.TooManyReturned, shipped.MessageNumber);
 			shipped.Return(1);
 			Assert.Equal(0, shipped.MessageNumber);
 			Assert.False(shipped.IsReturnable());
