@@ -775,7 +775,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 				filter.Clear();
 				// Clear the filter first, so that only the given arguments take part in Load.
 				filter.Add(FilterOptions.AccountId, accountId);
-				Load();
+				Load(this.GetOrderDetailsFilter ? AssociatedObjects.OrderDetails : AssociatedObjects.None);
 			}
 			catch(VaultException ex)
 			{
@@ -805,7 +805,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 				filter.Add(FilterOptions.AccountId, accountId);
 				filter.Add(FilterOptions.StartDate, startDate);
 				filter.Add(FilterOptions.EndDate, endDate);
-				Load();
+				Load(this.GetOrderDetailsFilter ? AssociatedObjects.OrderDetails : AssociatedObjects.None);
 			}
 			catch(VaultException ex)
 			{
