@@ -23,6 +23,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 		protected int returnReasonId = 0;
 		protected string code = "";
 		protected string descr = "";
+		protected bool loaded = false;
 		#endregion
 
 		#region Constructors
@@ -55,9 +56,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 
 		public virtual bool Loaded
 		{
-			// Reading Loaded has a side effect: when the id is 0 it overwrites messageNumber and
-			// messageText with the "assign the id" message.
-			get {return this.IsValidReturnReasonId();}
+			// Loaded is true only after values have been read from a row.
+			get {return this.loaded;}
 		}
 
 		#region Load methods
@@ -79,6 +79,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 			this.messageNumber = 0;
 			this.messageCode = "";
 			this.messageParams.Clear();
+			this.loaded = false;
 
 			string step = "";
 			SqlAccessor sqlAccessor = null;
@@ -157,6 +158,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 				this.code = SqlAccessor.GetStringValue(reader, CODEFIELD);
 				step = "Getting Description from the reader";
 				this.descr = SqlAccessor.GetStringValue(reader, DESCRIPTIONFIELD);
+				this.loaded = true;
 			}
 			catch (VaultException ex)
 			{
@@ -182,6 +184,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 				this.code = SqlAccessor.GetStringValue(row, CODEFIELD);
 				step = "Getting Description from the DataSet";
 				this.descr = SqlAccessor.GetStringValue(row, DESCRIPTIONFIELD);
+				this.loaded = true;
 			}
 			catch (VaultException ex)
 			{
