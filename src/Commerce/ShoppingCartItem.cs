@@ -244,9 +244,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
             {
                 decimal returnValue = 0;
 
-                // This sum is returned only while AdditionalChargesFlag is off and the charge type
+                // This sum is returned only while AdditionalChargesFlag is on and the charge type
                 // is Primary.
-                if (!additionalChargesFlag && additionalChargesPointTypeCode == PointTypeCodes.Primary)
+                if (additionalChargesFlag && additionalChargesPointTypeCode == PointTypeCodes.Primary)
                 {
                     returnValue += (decimal)quantity * Reward.Fees.TotalAdditionalFeePoints;
                 }
