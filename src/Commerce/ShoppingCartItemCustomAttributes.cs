@@ -290,6 +290,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                     itemCustomAttributes.Filter.Add(ShoppingCartItemCustomAttributes.FilterOptions.ShoppingCartItemId, currentShoppingCartItemId);
                     // Reading the current rows uses a separate connection, not conn and trans.
                     itemCustomAttributes.Load();
+                    if (itemCustomAttributes.messageNumber != 0)
+                    {
+                        throw new Exception(itemCustomAttributes.messageText);
+                    }
 
                     foreach (Object currentItemCustomAttribute in itemCustomAttributes)
                     {
