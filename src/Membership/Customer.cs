@@ -585,6 +585,15 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 				errorWhere = "Getting Password from the row";
 				password = SqlAccessor.GetStringValue(row, "Password");
 
+				errorWhere = "Getting FirstName from the row";
+				firstName = SqlAccessor.GetStringValue(row, "FirstName");
+
+				errorWhere = "Getting LastName from the row";
+				lastName = SqlAccessor.GetStringValue(row, "LastName");
+
+				errorWhere = "Getting MI from the row";
+				mi = SqlAccessor.GetStringValue(row, "MI");
+
 				errorWhere = "Getting Name Prefix from the row";
 				namePrefix = SqlAccessor.GetStringValue(row, "NamePrefix");
 
@@ -644,6 +653,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 
 				errorWhere = "Getting ControlNumber from the row";
 				controlNumber = SqlAccessor.GetStringValue(row, "ControlNumber");
+
+				errorWhere = "Getting PrimaryDemographicType from the row";
+				primaryDemographicType = SqlAccessor.GetStringValue(row, "PrimaryDemographicType");
 
 				errorWhere = "Getting ParentAccountID from the row";
 				if (row.Row.Table.Columns.Contains("ParentAccountID")) {
