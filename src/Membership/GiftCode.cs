@@ -857,7 +857,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				errorMessage = "Validating the GiftCode";
 				if(!string.IsNullOrEmpty(code))
 				{
-					if(!IsValidGiftCodeID()) { return false; }
+					if(giftCodeID != 0 && !IsValidGiftCodeID()) { return false; }
 					if(!IsValidCode()) { return false; }
 					if(!IsValidCustomerID()) { return false; }
 					if(!IsValidStatus()) { return false; }

@@ -619,9 +619,11 @@ namespace Vault.Tests
 			giftCode.Save();
 			Assert.Equal("Business.Membership.Address.IsValidCustomerID.CustomerIdNotSpecified", giftCode.MessageCode);
 
+			// A new gift code keeps the id 0 until the insert gives it one.
 			giftCode.CustomerID = 5;
 			giftCode.Save();
-			Assert.Equal("Business.Membership.GiftCode.IsValidGiftCodeID.GiftCodeIDNotSpecified", giftCode.MessageCode);
+			Assert.Equal("Business.Membership.GiftCode.SaveNew.GiftCodeInsertSuccessful", giftCode.MessageCode);
+			Assert.True(giftCode.GiftCodeID > 0);
 
 			giftCode.GiftCodeID = -1;
 			giftCode.TierID = 0;
