@@ -146,9 +146,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 			}
 			catch (VaultException v)
 			{
-				// This overload handles a VaultException without rethrowing it, so the caller
-				// learns of the failure only through the message fields.
+				// This overload handles a VaultException and rethrows it to the caller.
 				v.Handle(v, "");
+				throw v;
 			}
 			catch (Exception e)
 			{
