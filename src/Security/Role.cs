@@ -312,6 +312,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
       catch (VaultException ex)
       {
         ex.Handle(ex);
+        throw ex;
       }
       catch (Exception ex)
       {
@@ -345,6 +346,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
       catch (VaultException ex)
       {
         ex.Handle(ex);
+        throw ex;
       }
       catch (Exception ex)
       {
@@ -850,6 +852,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
         methodTextLocal = "Saving process values for role" + roleId.ToString();
 
         this.SaveProcesses(ref conn, ref trans);
+        if (this.messageNumber != 0)
+          committed = false;
 
       }
       catch (VaultException ex)
@@ -994,6 +998,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
         methodTextLocal = "Saving process values for role" + roleId.ToString();
 
         this.SaveUsers(ref conn, ref trans);
+        if (this.messageNumber != 0)
+          committed = false;
 
       }
       catch (VaultException ex)
@@ -1133,6 +1139,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
         methodTextLocal = "Saving event values for role" + roleId.ToString();
 
         this.SaveAccountHistoryTypes(ref conn, ref trans);
+        if (this.messageNumber != 0)
+          committed = false;
 
       }
       catch (VaultException ex)
@@ -1290,6 +1298,8 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
         methodTextLocal = "Saving reward values for role" + roleId.ToString();
 
         this.SaveRewards(ref conn, ref trans);
+        if (this.messageNumber != 0)
+          committed = false;
 
       }
       catch (VaultException ex)
