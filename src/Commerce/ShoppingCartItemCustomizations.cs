@@ -252,6 +252,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					itemCustomAttributes.Filter.Add(FilterOptions.LoadByShoppingCartItem,
 						cartId);
 					itemCustomAttributes.Load();
+					if (itemCustomAttributes.messageNumber != 0)
+					{
+						throw new Exception(itemCustomAttributes.messageText);
+					}
 					foreach(ShoppingCartItemCustomization itemCustomization in itemCustomAttributes)
 					{
 						// Each delete goes through Remove, which does not use conn or trans.
