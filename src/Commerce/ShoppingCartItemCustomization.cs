@@ -352,7 +352,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 
 		/// <summary>
 		/// The ID is set first because the parameterless Load reads it. A VaultException here is
-		/// handled but not rethrown, so callers read MessageNumber to see failure.
+		/// handled and rethrown.
 		/// </summary>
 		public virtual void Load(int ShoppingCartItemCustomizationID)
 		{
@@ -366,6 +366,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 			catch(VaultException vex)
 			{
 				vex.Handle(vex, "");
+				throw vex;
 			}
 			catch(Exception ex)
 			{

@@ -155,7 +155,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 		#region Load Methods	
 		/// <summary>
 		/// Clears code so that Load takes the id path. Id 0 ends with message 100 and no read. A
-		/// VaultException is handled here and not rethrown.
+		/// VaultException is handled here and rethrown.
 		/// </summary>
 		public virtual void Load(int processId)
 			{
@@ -177,6 +177,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 			catch(VaultException ve)
 				{
 				ve.Handle(ve, "");
+				throw ve;
 				}
 			catch(Exception e)
 				{
@@ -206,6 +207,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 			catch(VaultException ve)
 				{
 				ve.Handle(ve, "");
+				throw ve;
 				}
 			catch(Exception e)
 				{
