@@ -185,7 +185,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 			{
 				stage = "Checking field validity";
 				
-				if(!IsValidSettingTypeID())
+				if(settingTypeID != 0 && !IsValidSettingTypeID())
 				{
 					return false;
 				}

@@ -133,12 +133,13 @@ namespace Vault.Tests
 		}
 
 		[Fact]
-		public void SettingTypeSavesOnlyWithAnId()
+		public void SettingTypeSavesNewAndExisting()
 		{
+			// A new type keeps the id 0 until the insert gives it one.
 			SettingType type = SettingsFactory.CurrentFactory.CreateSettingType();
 			type.Save();
-			Assert.Equal(100, type.MessageNumber);
-			Assert.Equal("Business.Settings.SettingType.IsValidSettingTypeID.SettingTypeNotSpecified", type.MessageCode);
+			Assert.Equal("Business.Settings.SettingType.SaveNew.SettingTypeInsertSuccessful", type.MessageCode);
+			Assert.True(type.SettingTypeID > 0);
 
 			// A negative id asks for a new type; the procedure gives its id.
 			type = SettingsFactory.CurrentFactory.CreateSettingType();
