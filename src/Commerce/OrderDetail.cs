@@ -1735,7 +1735,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
                 // requested quantity must not exceed what can still be returned
                 if (returnQty > this.ReturnableQuantity)
                 {
-                    messageNumber = 2002;
+                    messageNumber = Messages.TooManyReturned;
                     messageText = "Too many items have already been returned from this Order Line Item.";
                     messageCode = "Business.Commerce.OrderDetail.IsReturnCountValidForReturn.ReturnCountNotValid";
                     return;
