@@ -511,9 +511,11 @@ namespace Vault.Tests
 		{
 			Reward reward = NewReward("Gift card", 0);
 			int typeId = SqlInt("INSERT INTO awardattributetype (code, name) VALUES ('CUSTOMIZATION', 'Customization') RETURNING attributetypeid");
+			int plainTypeId = SqlInt("INSERT INTO awardattributetype (code, name) VALUES ('ENGRAVING', 'Engraving') RETURNING attributetypeid");
 			Func<string, int, string, int> custom = (name, seq, properties) =>
 			{
-				int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (@p0, @p1, @p1) RETURNING customattributeid", typeId, name);
+				int id = SqlInt("INSERT INTO customattribute (customattributetypeid, name, code) VALUES (@p0, @p1, @p1) RETURNING customattributeid",
+					name.StartsWith("Plain") ? plainTypeId : typeId, name);
 				Sql("INSERT INTO awardcustomattribute (awardid, customattributeid, seqno) VALUES (@p0, @p1, @p2) RETURNING 1", reward.RewardId, id, seq);
 				foreach (string pair in properties.Split(';'))
 				{
@@ -525,15 +527,20 @@ namespace Vault.Tests
 			int messageId = custom("Message", 2, "DisplaySeq=1;ActiveFl=true");
 			custom("Retired", 3, "DisplaySeq=3;ActiveFl=false");
 			custom("Retired too", 4, "DisplaySeq=3;ActiveFl=false");
+			custom("Plain initials", 0, "Font=Serif");
+			custom("Plain gift wrap", 5, "Paper=Red");
 
 			RewardCustomAttributes attributes = reward.CustomAttributes;
 
 			Assert.True(attributes.Has1FSCustomAttributes);
-			Assert.Equal(2, attributes.Count);
-			RewardCustomAttributeDisplay message = Assert.IsType<RewardCustomAttributeDisplay>(attributes[0]);
+			// Ordinary attributes keep their order and the customizations follow them by DisplaySeq.
+			Assert.Equal(4, attributes.Count);
+			Assert.Equal("Plain initials", attributes[0].Name);
+			Assert.Equal("Plain gift wrap", attributes[1].Name);
+			RewardCustomAttributeDisplay message = Assert.IsType<RewardCustomAttributeDisplay>(attributes[2]);
 			Assert.Equal(messageId, message.RewardCustomAttributeId);
 			Assert.True(message.OnlineDisplayable);
-			RewardCustomAttributePointConversion amount = Assert.IsType<RewardCustomAttributePointConversion>(attributes[1]);
+			RewardCustomAttributePointConversion amount = Assert.IsType<RewardCustomAttributePointConversion>(attributes[3]);
 			Assert.True(amount.RequiredFl);
 			Assert.Equal("25", amount.DefaultValue);
 			Assert.Equal(2000m, amount.CalculatePointsNeeded(25));

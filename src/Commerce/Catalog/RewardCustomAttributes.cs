@@ -498,20 +498,20 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog {
 				//go thru and move the validated customizations to the end
 				//we could sort below...but that might add to the sorting load on them...this is
 				//very simple!
-				int neg = int.MaxValue;
+				int neg = int.MinValue;
 				SortedList <int, RewardCustomAttribute> attribsSorted = new SortedList<int,RewardCustomAttribute>(new DuplicateKeyComparer());
 				foreach (RewardCustomAttribute atrb in List) {
 					if (atrb is RewardCustomAttributeDisplay) {
 						RewardCustomAttributeDisplay dAtrib = (RewardCustomAttributeDisplay)atrb;
 						attribsSorted.Add (dAtrib.DisplaySeq, dAtrib);
 					} else {
-						attribsSorted.Add (neg--, atrb);
+						attribsSorted.Add (neg++, atrb);
 					}
 				}
 
 				// Each item is removed and re-appended in key order, so the list is rebuilt as
-				// displays by DisplaySeq, then the rest reversed. Example: [A, D(seq 2), B] gives
-				// keys MaxValue, 2, MaxValue-1 and ends as [D, B, A].
+				// the rest in their order, then displays by DisplaySeq. Example: [A, D(seq 2), B]
+				// gives keys MinValue, 2, MinValue+1 and ends as [A, B, D].
 				foreach (KeyValuePair<int, RewardCustomAttribute> kp in attribsSorted) {
 					if (kp.Value is RewardCustomAttributeDisplay) {
 						RewardCustomAttributeDisplay vAtrib = 
