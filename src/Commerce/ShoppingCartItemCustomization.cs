@@ -509,6 +509,60 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 		}
 		
 		/// <summary>
+		/// Same delete as Remove(), on the caller's connection and transaction, so it is committed
+		/// or undone with the caller's other work. The caller finalizes both.
+		/// </summary>
+		public virtual void Remove(ref SqlConnection conn, ref SqlTransaction trans)
+		{
+			const string MessagePrefix = "Business.Commerce.ShoppingCartItemCustomization.Load.";
+			string section = "";
+			SqlAccessor sqlAccessor = null;
+			System.Collections.ArrayList parameters = null;
+			int recs = 0;
+			this.messageNumber = 0;
+			this.messageText = "";
+			this.messageCode = "";
+			this.messageParams.Clear();
+			
+			try
+			{
+				section = "deleting of objects";
+				sqlAccessor = new SqlAccessor(ConnectionStringKey);
+				parameters = new System.Collections.ArrayList();
+				
+				section = "Adding parameters";
+				parameters.Add(new SqlAccessor.Parameter("@ShoppingCartItemCustomizationID",
+					SqlAccessor.DataTypes.INT,
+					SqlAccessor.ParamDirections.INPUT,
+					ShoppingCartItemCustomizationID,
+					4));
+				section = "removing data within a transaction";
+				recs = sqlAccessor.RunSP(SP_DELETEBYIDNAME, ref parameters, ref conn, ref trans);
+				if(recs <= 0)
+				{
+					messageText = "No records were found for ShoppingCartItemCustomization id: " + ShoppingCartItemCustomizationID.ToString();
+					messageNumber = 1000;
+					messageCode = MessagePrefix + "ShoppingCartItemCustomizationNotFound";
+					messageParams.Add("#m#ShoppingCartItemCustomizationID#m#", ShoppingCartItemCustomizationID);
+				}
+			}
+			catch(VaultException vex)
+			{
+				vex.Handle(vex, "");
+				throw vex;
+			}
+			catch(Exception ex)
+			{
+				throw new VaultException(ex, "", section, true, false);
+			}
+			finally
+			{
+				sqlAccessor = null;
+				parameters = null;
+			}
+		}
+		
+		/// <summary>
 		/// Non-transactional form of Save(ref conn, ref trans).
 		/// </summary>
 		public virtual void Save()

@@ -258,8 +258,9 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 					}
 					foreach(ShoppingCartItemCustomization itemCustomization in itemCustomAttributes)
 					{
-						// Each delete goes through Remove, which does not use conn or trans.
-						itemCustomization.Remove();
+						// The deletes run in the same transaction as the inserts below, so a failed
+						// insert also undoes them.
+						itemCustomization.Remove(ref conn, ref trans);
 					}
 				}
 				foreach(ShoppingCartItemCustomization itemCustomization in this.InnerList)
