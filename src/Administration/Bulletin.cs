@@ -243,7 +243,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Administration
 				parameters = new System.Collections.ArrayList();
 				BuildSaveExistingParameters(ref parameters);
 				parseObject = "Creating Bulletin Record";
-				sqlAccessor.RunSP("SaveExistingBulletin", ref parameters);
+				sqlAccessor.RunSP(SP_SAVEEXISTINGNAME, ref parameters);
 				this.messageNumber = 0;
 				this.messageText = "Bulletin Record: " + this.bulletinId.ToString() + " was updated successfully.";
 				this.messageCode = "Business.Administration.Bulletin.SaveExisting.BulletinUpdateSuccessful";
