@@ -533,7 +533,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 
 			try
 			{
-				sqlAccessor = new SqlAccessor();
+				sqlAccessor = new SqlAccessor(this.ConnectionStringKey);
 
 				// Invalid data causes no database call and no exception. The caller must check
 				// messageNumber, which is 100 on failure.
@@ -578,7 +578,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Commerce
 
 			try
 			{
-				sqlAccessor = new SqlAccessor();
+				sqlAccessor = new SqlAccessor(this.ConnectionStringKey);
 
 				if(this.IsValidForSaveExisting())
 				{

@@ -714,7 +714,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 			}
 			AppConfig appConfig = null;
 			string errorWhere = "";
-			SqlAccessor db = new SqlAccessor();
+			SqlAccessor db = new SqlAccessor(this.ConnectionStringKey);
 			int accessHistoryID = 0;
 			int status = -1;
 			int returnStatus = 0;
@@ -1767,7 +1767,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 		{
 			string errorWhere = "";
 			ArrayList parameters;
-            SqlAccessor db = new SqlAccessor();
+            SqlAccessor db = new SqlAccessor(this.ConnectionStringKey);
 			SqlDataReader dr = null;
             /// <summary>get full connection string from config file</summary>
             var connString = db.GetConnectionString(db.ConnectionStringKey);
@@ -2768,7 +2768,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership {
 		public void UpdateIsActivatedFl(Int32 customerID, Boolean isActivated)
 		{
 			string errorText = "";
-			var conn = new SqlAccessor();
+			var conn = new SqlAccessor(this.ConnectionStringKey);
 
 			/// <summary>
 			/// get full connection string from config file

@@ -294,7 +294,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 			bool errorInSaving = true; 
 			try
 			{
-				sqlAccessor = new SqlAccessor();
+				sqlAccessor = new SqlAccessor(this.ConnectionStringKey);
 				stage ="Saving SettingType objects";
 				Save(ref conn, ref trans);
 				if(this.messageNumber != 0)

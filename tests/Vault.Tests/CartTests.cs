@@ -2,6 +2,7 @@ using System;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
+using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
 using static Vault.Tests.TestSupport;
 using CatalogFactory = Obvifen.PRIVAVEX.Vault.Core.Business.Commerce.Catalog.Factory;
@@ -484,6 +485,9 @@ namespace Vault.Tests
 			Assert.Equal(lamp.Name, loaded[0].Reward.Name);
 			Assert.Equal(3, loaded[0].Quantity);
 			Assert.Equal(350m, loaded.Total);
+			// An update goes through the item's own connection key, as its insert and delete do.
+			loaded[1].ConnectionStringKey = "NoSuchConnection";
+			Assert.Throws<VaultException>(() => loaded[1].Save());
 
 			loaded.RemoveAt(0);
 			WishList afterRemove = CustomersWishList(customerId);
