@@ -808,10 +808,11 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 				{
 					
 					tempCustomAttributes = new XmlDocument();
-					// The getter returns a fresh parse of the stored XML. Changes made to the
-					// returned document reach this account only if it is assigned back through the
-					// setter.
-					tempCustomAttributes = CreateUTF8XmlDocument(customAttributes.InnerXml);
+					// The getter returns a fresh parse of the stored XML, or an empty document when
+					// none is stored. Changes made to the returned document reach this account only
+					// if it is assigned back through the setter.
+					if (customAttributes.InnerXml.Length > 0)
+						tempCustomAttributes = CreateUTF8XmlDocument(customAttributes.InnerXml);
 					// Return the xml
 					return tempCustomAttributes;
 				}
@@ -829,10 +830,10 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 			{
 				// Only attributes on the document's direct children, normally the root element,
 				// are removed; deeper nodes keep theirs. Example: <Attrs a="1"><x b="2"/></Attrs>
-				// is stored as <Attrs><x b="2"/></Attrs>.
+				// is stored as <Attrs><x b="2"/></Attrs>. A declaration or comment has no attributes.
 				foreach (XmlNode x in value.ChildNodes)
 				{
-					x.Attributes.RemoveAll();
+					if (x.Attributes != null) x.Attributes.RemoveAll();
 				}
 				// The caller's document is stored by reference, so later edits to it by the caller
 				// also change what the next save writes.
@@ -2167,7 +2168,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 
 				CurrentObject = "Returning data";
 				// A zero sequence means no number was obtained. The method sets messageNumber 1000
-				// and returns "", so externalAccount and the customer's UserName stay empty.
+				// and returns "", and SaveNew stops before inserting the account.
 				if(sequenceNumber != 0)
 				{
 					return sequenceNumber.ToString();
@@ -2378,7 +2379,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 			  // Defaults must be applied before validation, because the duplicate check below
 			  // looks up externalAccount, which may only now have been generated.
 			  SetDefaultValues();
-				if (!IsValidForSaveNew())
+				if (messageNumber != 0 || !IsValidForSaveNew())
 				{
 					return;
 				}
@@ -3007,13 +3008,12 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Membership
 			try
 			{
 				CurrentObject = "Checking to see whether or not the account exists";
-				// When a row is found, SetValues fills this object with the stored account's
-				// values, accountId included, so Loaded becomes true. When none is found, Load
-				// leaves messageNumber at 1000. SaveNewAccountSegmentAssociation resets it to 0
-				// before SaveNew checks it again. The lookup is scoped to the session's current
-				// program, so the same number may exist under another program.
-				Load(externalAccount);
-				if (Loaded)
+				// The lookup loads a separate account, so this one keeps its unsaved values when
+				// the number is taken. The lookup is scoped to the session's current program, so
+				// the same number may exist under another program.
+				Account existingAccount = Factory.CurrentFactory.CreateAccount();
+				existingAccount.Load(externalAccount);
+				if (existingAccount.Loaded)
 				{
 					messageNumber = 1000;
 					messageText = "The account number already exists.";

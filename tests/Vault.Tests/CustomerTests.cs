@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Web;
+using System.Xml;
 using Obvifen.PRIVAVEX.Vault.Core.Business.Membership;
 using Obvifen.PRIVAVEX.Vault.Toolkit;
 using Xunit;
@@ -592,6 +593,7 @@ namespace Vault.Tests
 
 			copy.Save();
 			Assert.Equal("The account number already exists.", copy.MessageText);
+			Assert.Equal(0, copy.AccountId);
 
 			account.LogonUser = "";
 			account.Save();
@@ -605,6 +607,16 @@ namespace Vault.Tests
 			Assert.Equal(0, numbered.MessageNumber);
 			Assert.True(int.Parse(numbered.ExternalAccount) > 100000);
 			Assert.Equal(numbered.ExternalAccount, numbered.CurrentCustomer.UserName);
+
+			Assert.False(numbered.CustomAttributes.HasChildNodes);
+			XmlDocument attributes = new XmlDocument();
+			attributes.LoadXml("<?xml version=\"1.0\"?><Attrs a=\"1\"><Color>Red</Color></Attrs>");
+			numbered.CustomAttributes = attributes;
+			numbered.Save();
+			Assert.Equal(0, numbered.MessageNumber);
+			Account reloaded = Factory.CurrentFactory.CreateAccount();
+			reloaded.Load(numbered.AccountId);
+			Assert.Equal("<Attrs><Color>Red</Color></Attrs>", reloaded.CustomAttributes.DocumentElement.OuterXml);
 		}
 
 		[Fact]
