@@ -556,11 +556,13 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 		}
 
 		/// <summary>
-		/// Resets messageCode and messageParams, then chooses insert or update from Loaded.
+		/// Resets messageNumber, messageCode and messageParams, then chooses insert or update from
+		/// Loaded.
 		/// </summary>
 		public virtual void Save()
 		{
 			string stage = "";
+			messageNumber = 0;
 			messageCode = "";
             messageParams.Clear();
 			try
@@ -594,6 +596,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 		public virtual void Save(ref SqlConnection conn, ref SqlTransaction trans)
 		{
 			string stage = "";
+			messageNumber = 0;
 			messageCode = "";
             messageParams.Clear();
 			try
