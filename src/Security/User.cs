@@ -417,6 +417,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Security
 
 				currentTask						= "Loading User: " + userId.ToString();
 
+				userId							= 0;
 				LogonUser						= userName;
 
 				Load();

@@ -249,6 +249,8 @@ namespace Vault.Tests
 			Assert.Equal(bob.UserId, page.UserId);
 			page.Load(alice.LogonUser, User.AssociatedObjects.None);
 			Assert.Equal(alice.UserId, page.UserId);
+			page.Load(bob.LogonUser, false, false);
+			Assert.Equal(bob.UserId, page.UserId);
 		}
 
 		[Fact]
