@@ -252,7 +252,8 @@ BEGIN
     JOIN pointtype p ON p.pointtypeid = a.pointtypeid
     LEFT JOIN accounthistory h ON h.accounthistoryid = a.accounthistoryid
     LEFT JOIN accounthistorytype t ON t.accounthistorytypeid = h.accounthistorytypeid
-    LEFT JOIN source s ON lower(s.code) = lower(a.sourcecode)
+    -- Codes are not unique, so the first source with the code is taken and no row is repeated.
+    LEFT JOIN LATERAL (SELECT * FROM source s WHERE lower(s.code) = lower(a.sourcecode) ORDER BY s.sourceid LIMIT 1) s ON true
     WHERE (adjustmentrows.adjustmentid IS NULL OR a.adjustmentid = adjustmentrows.adjustmentid)
       AND (adjustmentrows.accountid IS NULL OR a.accountid = adjustmentrows.accountid)
       AND (adjustmentrows.startdate IS NULL OR a.adjustmentdt >= adjustmentrows.startdate)

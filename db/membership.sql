@@ -451,7 +451,8 @@ RETURNS SETOF accounthistoryrow LANGUAGE sql STABLE AS $$
            h.exportbatchid, a.externalaccount::varchar, h.parentaccounthistoryid
     FROM accounthistory h JOIN accounthistorytype t ON t.accounthistorytypeid = h.accounthistorytypeid
     LEFT JOIN account a ON a.accountid = h.accountid
-    LEFT JOIN source s ON lower(s.code) = lower(h.sourcecd)
+    -- Codes are not unique, so the first source with the code is taken and no row is repeated.
+    LEFT JOIN LATERAL (SELECT * FROM source s WHERE lower(s.code) = lower(h.sourcecd) ORDER BY s.sourceid LIMIT 1) s ON true
     WHERE ($1 IS NULL OR h.accounthistoryid = $1)
       AND ($2 IS NULL OR h.accountid = $2)
       AND ($3 IS NULL OR h.customerid = $3)

@@ -314,12 +314,18 @@ namespace Vault.Tests
 
 			loaded.Points = 150m;
 			loaded.LogonUser = staff;
-			loaded.SourceCode = "C";
+			// Two sources share the code J: the account's adjustments still list it once.
+			Sql("INSERT INTO source (name, code, descr) VALUES ('Jobs', 'J', 'Jobs'), ('Jobs 2', 'J', 'Second jobs')");
+			loaded.SourceCode = "J";
 			loaded.Save();
 			Assert.EndsWith("AdjustmentUpdateSuccessful", loaded.MessageCode);
 			loaded.Load(saved.AdjustmentID);
 			Assert.True(loaded.SourceId > 0);
 			NewAdjustment(accountId, -20m, new DateTime(2024, 3, 2), staff);
+			Adjustments all = CurrencyFactory.CurrentFactory.CreateAdjustments();
+			all.Filter.Add(Adjustments.FilterOptions.AccountId, accountId);
+			all.Load();
+			Assert.Equal(2, all.Count);
 
 			Account account = MembershipFactory.CurrentFactory.CreateAccount(accountId);
 			account.LoadPoints();

@@ -358,6 +358,17 @@ namespace Vault.Tests
 			AccountHistory reloaded = F.CreateAccountHistory();
 			reloaded.Load(history.AccountHistoryId);
 			Assert.Equal("Changed", reloaded.Comment);
+
+			// Two sources share the code K: the account's history still lists the entry once.
+			Sql("INSERT INTO source (name, code, descr) VALUES ('Kiosk', 'K', 'Kiosk'), ('Kiosk 2', 'K', 'Second kiosk')");
+			reloaded.SourceCode = "K";
+			reloaded.Save();
+			AccountHistories byAccount = F.CreateAccountHistories();
+			byAccount.Filter.Add(AccountHistories.FilterOptions.AccountId, accountId);
+			byAccount.Filter.Add(AccountHistories.FilterOptions.FollowUpOnly, false);
+			byAccount.Load();
+			Assert.Single(byAccount);
+			Assert.Equal("Kiosk", At(byAccount, 0).SourceDescription);
 		}
 
 		[Fact]
