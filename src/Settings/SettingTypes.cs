@@ -294,7 +294,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 			bool errorInSaving = true; 
 			try
 			{
-				sqlAccessor = new SqlAccessor(this.ConnectionStringKey);
+				sqlAccessor = new SqlAccessor();
 				stage ="Saving SettingType objects";
 				Save(ref conn, ref trans);
 				if(this.messageNumber != 0)

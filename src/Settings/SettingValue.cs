@@ -189,7 +189,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 			messageParams.Clear();
 			try
 			{
-				_DAO = new SqlAccessor(this.ConnectionStringKey);
+				_DAO = new SqlAccessor();
 				label = "Saving SettingValue objects";
 				SaveCustomerSettingValue(ref conn, ref trans);
 				// Invalid input does not throw. It sets messageNumber to 100, and that alone sends
@@ -300,7 +300,7 @@ namespace Obvifen.PRIVAVEX.Vault.Core.Business.Settings
 			messageParams.Clear();
 			try
 			{
-				_DAO = new SqlAccessor(this.ConnectionStringKey);
+				_DAO = new SqlAccessor();
 				label = "Saving SettingValue objects";
 				SaveCustomerLifeStyleSettingValue(ref conn, ref trans);
 				if(messageNumber != 0)
